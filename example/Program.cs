@@ -1,0 +1,18 @@
+using System;
+
+namespace Example
+{
+	// Runs the short example of one library: Example <library> [arguments]
+	class Program
+	{
+		static int Main(string[] args)
+		{
+			switch (args.Length > 0 ? args[0] : "")
+			{
+				default:
+					Console.WriteLine("usage: Example <library> [arguments]");
+					return 1;
+			}
+		}
+	}
+}
