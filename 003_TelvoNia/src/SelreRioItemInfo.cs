@@ -7,15 +7,15 @@ namespace TelvoNia
 	/// </summary>
 	public class SelrerioItemInfo
 	{
-		private SelrerioDataType	dataType;
+		private MproDataType	dataType;
 		private Guid			guid;
 
-		public SelrerioItemInfo(SelrerioDataType d, Guid g) {
+		public SelrerioItemInfo(MproDataType d, Guid g) {
 			dataType = d;
 			guid = g;
 		}
 
-		public SelrerioDataType DataType {
+		public MproDataType DataType {
 			get { return dataType; }
 		}
 

@@ -13,7 +13,7 @@ namespace TelvoNia
 	/// thresholds. Its settings live in the backing row "dr", and extra settings are parsed from
 	/// XData into xdoc.
 	/// </summary>
-	public class SelrerioCalcField : SelrerioItem
+	public class MproCalcField : MproItem
 	{
 		// Calc Field settings
 		private XmlDocument xdoc = null;
@@ -23,15 +23,15 @@ namespace TelvoNia
 		public enum CalcFieldScoreType {Hours, Days}
 
 
-		public SelrerioCalcField(SelrerioAppEx_ a)
+		public MproCalcField(MproAppEx_ a)
 		{
-			dataType = SelrerioDataType.CalcField;
-			SelrerioAppEx = a;
+			dataType = MproDataType.CalcField;
+			MproAppEx = a;
 		}
 
 		public override void Create()
 		{
-			SelrerioAppEx.Database.InsertItem(this, Guid.Empty);
+			MproAppEx.Database.InsertItem(this, Guid.Empty);
 		}
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace TelvoNia
 			}	
 			else
 			{
-				SelrerioAppEx.Database.InsertItem(this, guid);	
+				MproAppEx.Database.InsertItem(this, guid);	
 			}
 		}
 
@@ -219,9 +219,9 @@ namespace TelvoNia
 					break;
 				case "ownerdatatype":
 					if (val.GetType() == typeof(string))
-						OwnerDataType = (SelrerioDataType)Enum.Parse(typeof(SelrerioDataType), (string)val);
+						OwnerDataType = (MproDataType)Enum.Parse(typeof(MproDataType), (string)val);
 					else
-						OwnerDataType = (SelrerioDataType)val;
+						OwnerDataType = (MproDataType)val;
 					break;
 				case "fielddatatype":
 					if (val.GetType() == typeof(string))
@@ -264,9 +264,9 @@ namespace TelvoNia
 					break;
 				case "redop":
 					if (val.GetType() == typeof(string))
-						RedOperator = (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)val);
+						RedOperator = (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)val);
 					else
-						RedOperator = (SelrerioScoreOperator)val;
+						RedOperator = (MproScoreOperator)val;
 					break;
 				case "redvalue":
 					RedValue = (string)val;
@@ -279,9 +279,9 @@ namespace TelvoNia
 					break;
 				case "yellowop":
 					if (val.GetType() == typeof(string))
-						YellowOperator = (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)val);
+						YellowOperator = (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)val);
 					else
-						YellowOperator = (SelrerioScoreOperator)val;
+						YellowOperator = (MproScoreOperator)val;
 					break;
 				case "yellowvalue":
 					YellowValue = (string)val;
@@ -294,9 +294,9 @@ namespace TelvoNia
 					break;
 				case "greenop":
 					if (val.GetType() == typeof(string))
-						GreenOperator = (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)val);
+						GreenOperator = (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)val);
 					else
-						GreenOperator = (SelrerioScoreOperator)val;
+						GreenOperator = (MproScoreOperator)val;
 					break;
 				case "greenvalue":
 					GreenValue = (string)val;
@@ -342,7 +342,7 @@ namespace TelvoNia
 		/// </summary>
 		public override void Load(Guid guid)
 		{
-			SelrerioAppEx.Database.LoadItem(this, guid);
+			MproAppEx.Database.LoadItem(this, guid);
 			changed.Clear();
 
 			if (XData != "")
@@ -358,7 +358,7 @@ namespace TelvoNia
 
 		public override void Update()
 		{
-			SelrerioAppEx.Database.UpdateItem(this);
+			MproAppEx.Database.UpdateItem(this);
 			changed.Clear();
 		}
 
@@ -405,10 +405,10 @@ namespace TelvoNia
 
 								// Holidays are matched against the stored value of d1, while the
 								// weekday test uses local time.
-								if (SelrerioAppEx.Holidays.Contains(d1))
+								if (MproAppEx.Holidays.Contains(d1))
 									continue;
 
-								DateTime ld = SelrerioAppEx_.ToLocalTime(d1);
+								DateTime ld = MproAppEx_.ToLocalTime(d1);
 								if (ld.DayOfWeek == DayOfWeek.Saturday || ld.DayOfWeek == DayOfWeek.Sunday)
 								{
 									continue;
@@ -416,7 +416,7 @@ namespace TelvoNia
 								w--;
 							}
 						
-							return SelrerioAppEx_.ToLocalTime(d1);
+							return MproAppEx_.ToLocalTime(d1);
 
 						case CalcFieldOperator.AddDays :
 							w = 0;
@@ -430,10 +430,10 @@ namespace TelvoNia
 							{
 								d1 = d1.AddDays(1);
 
-								if (SelrerioAppEx.Holidays.Contains(d1))
+								if (MproAppEx.Holidays.Contains(d1))
 									continue;
 							
-								DateTime ld = SelrerioAppEx_.ToLocalTime(d1);
+								DateTime ld = MproAppEx_.ToLocalTime(d1);
 								if (ld.DayOfWeek == DayOfWeek.Saturday || ld.DayOfWeek == DayOfWeek.Sunday)
 								{
 									continue;
@@ -441,7 +441,7 @@ namespace TelvoNia
 								w--;
 							}
 						
-							return SelrerioAppEx_.ToLocalTime(d1);
+							return MproAppEx_.ToLocalTime(d1);
 					} 
 				}
 			}
@@ -501,10 +501,10 @@ namespace TelvoNia
 							{			
 								d1 = d1.AddDays(-1);
 
-								if (SelrerioAppEx.Holidays.Contains(d1))
+								if (MproAppEx.Holidays.Contains(d1))
 									continue;
 
-								DateTime ld = SelrerioAppEx_.ToLocalTime(d1);
+								DateTime ld = MproAppEx_.ToLocalTime(d1);
 								if (ld.DayOfWeek == DayOfWeek.Saturday || ld.DayOfWeek == DayOfWeek.Sunday)
 								{
 									continue;
@@ -513,7 +513,7 @@ namespace TelvoNia
 								w--;
 							}
 						
-							return SelrerioAppEx_.ToLocalTime(d1);
+							return MproAppEx_.ToLocalTime(d1);
 
 						case CalcFieldOperator.AddDays :
 							w = 0;
@@ -527,10 +527,10 @@ namespace TelvoNia
 							{
 								d1 = d1.AddDays(1);
 
-								if (SelrerioAppEx.Holidays.Contains(d1))
+								if (MproAppEx.Holidays.Contains(d1))
 									continue;
 							
-								DateTime ld = SelrerioAppEx_.ToLocalTime(d1);
+								DateTime ld = MproAppEx_.ToLocalTime(d1);
 								if (ld.DayOfWeek == DayOfWeek.Saturday || ld.DayOfWeek == DayOfWeek.Sunday)
 								{
 									continue;
@@ -539,7 +539,7 @@ namespace TelvoNia
 								w--;
 							}
 						
-							return SelrerioAppEx_.ToLocalTime(d1);
+							return MproAppEx_.ToLocalTime(d1);
 					}
 					// Date fields with any operator other than Add/SubtractDays fall through to
 					// "(Error)".
@@ -581,7 +581,7 @@ namespace TelvoNia
 										XmlNode node = xdoc.DocumentElement.SelectSingleNode("selectedgoal");
 										Guid guid = new Guid(node.Attributes["guid"].Value);
 
-										SelrerioGoal goal = new SelrerioGoal(SelrerioAppEx);
+										MproGoal goal = new MproGoal(MproAppEx);
 										goal.Load(guid);
 
 										d2 = (DateTime)goal.Dr[Field2];
@@ -617,7 +617,7 @@ namespace TelvoNia
 							break;
 					}			
 				
-					return SelrerioItem.ToCalendarDurationString(span);
+					return MproItem.ToCalendarDurationString(span);
 	
 				case CalcFieldDataType.Decimal :
 
@@ -783,7 +783,7 @@ namespace TelvoNia
 										XmlNode node = xdoc.DocumentElement.SelectSingleNode("selectedgoal");
 										Guid guid = new Guid(node.Attributes["guid"].Value);
 
-										SelrerioGoal goal = new SelrerioGoal(SelrerioAppEx);
+										MproGoal goal = new MproGoal(MproAppEx);
 										goal.Load(guid);
 
 										DateTime d2 = (DateTime)goal.Dr[Field2];
@@ -1041,19 +1041,19 @@ namespace TelvoNia
 		/// <summary>
 		/// Compares result r against threshold v. An unknown operator never matches.
 		/// </summary>
-		private bool TestCondition(SelrerioScoreOperator op, double v, double r)
+		private bool TestCondition(MproScoreOperator op, double v, double r)
 		{
 			switch (op)
 			{
-				case SelrerioScoreOperator.EQ :
+				case MproScoreOperator.EQ :
 					return r == v;
-				case SelrerioScoreOperator.GE :
+				case MproScoreOperator.GE :
 					return r >= v;
-				case SelrerioScoreOperator.GT :
+				case MproScoreOperator.GT :
 					return r > v;
-				case SelrerioScoreOperator.LE :
+				case MproScoreOperator.LE :
 					return r <= v;
-				case SelrerioScoreOperator.LT :
+				case MproScoreOperator.LT :
 					return r < v;
 			}
 
@@ -1294,16 +1294,16 @@ namespace TelvoNia
 			}
 		}
 
-		public SelrerioDataType OwnerDataType
+		public MproDataType OwnerDataType
 		{
 			get
 			{
 				if (dr == null)
-					return SelrerioDataType.Goal;
+					return MproDataType.Goal;
 
 				// Enum settings are stored as names. An unknown name in the row makes the getter
 				// throw.
-				return (SelrerioDataType)Enum.Parse(typeof(SelrerioDataType), (string)dr["ownerdatatype"]);
+				return (MproDataType)Enum.Parse(typeof(MproDataType), (string)dr["ownerdatatype"]);
 			}
 			set
 			{
@@ -1525,14 +1525,14 @@ namespace TelvoNia
 			}
 		}
 
-		public SelrerioScoreOperator RedOperator
+		public MproScoreOperator RedOperator
 		{
 			get
 			{
 				if (dr == null)
-					return SelrerioScoreOperator.EQ;
+					return MproScoreOperator.EQ;
 
-				return (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)dr["redop"]);
+				return (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)dr["redop"]);
 			}
 			set
 			{
@@ -1544,14 +1544,14 @@ namespace TelvoNia
 			}
 		}
 
-		public SelrerioScoreOperator YellowOperator
+		public MproScoreOperator YellowOperator
 		{
 			get
 			{
 				if (dr == null)
-					return SelrerioScoreOperator.EQ;
+					return MproScoreOperator.EQ;
 
-				return (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)dr["yellowop"]);
+				return (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)dr["yellowop"]);
 			}
 			set
 			{
@@ -1563,14 +1563,14 @@ namespace TelvoNia
 			}
 		}
 
-		public SelrerioScoreOperator GreenOperator
+		public MproScoreOperator GreenOperator
 		{
 			get
 			{
 				if (dr == null)
-					return SelrerioScoreOperator.EQ;
+					return MproScoreOperator.EQ;
 
-				return (SelrerioScoreOperator)Enum.Parse(typeof(SelrerioScoreOperator), (string)dr["greenop"]);
+				return (MproScoreOperator)Enum.Parse(typeof(MproScoreOperator), (string)dr["greenop"]);
 			}
 			set
 			{

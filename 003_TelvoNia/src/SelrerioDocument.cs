@@ -8,11 +8,11 @@ namespace TelvoNia
 	/// A document record whose fields live in the data row dr. Before dr exists, every getter
 	/// returns a default instead of throwing.
 	/// </summary>
-	public class SelrerioDocument : SelrerioItem
+	public class MproDocument : MproItem
 	{
-		public SelrerioDocument(SelrerioAppEx_ a) {
-			dataType = SelrerioDataType.Document;
-			SelrerioAppEx = a;
+		public MproDocument(MproAppEx_ a) {
+			dataType = MproDataType.Document;
+			MproAppEx = a;
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace TelvoNia
 
 		public override void Load(Guid guid) {
 			try {
-				SelrerioAppEx.Database.LoadItem(this, guid);
+				MproAppEx.Database.LoadItem(this, guid);
 				// Values set by LoadItem would otherwise look like user edits and be written again
 				// on the next update.
 				changed.Clear();
@@ -161,16 +161,16 @@ namespace TelvoNia
 
 		public override void Create() {
 			// Guid.Empty is passed as the id, so the database side decides the identifier.
-			SelrerioAppEx.Database.InsertItem(this, Guid.Empty);
+			MproAppEx.Database.InsertItem(this, Guid.Empty);
 			
-			if( SelrerioAppEx.EnableAudit ) {
+			if( MproAppEx.EnableAudit ) {
 				// Only the owner, creation date and version are audited on creation.
 				ArrayList list = new ArrayList();
 				list.Add(GetFieldInfo("userid"));
 				list.Add(GetFieldInfo("date"));
 				list.Add(GetFieldInfo("version"));
 			
-				SelrerioAppEx.Database.AuditList(list, this);
+				MproAppEx.Database.AuditList(list, this);
 			} 
 		}
 
@@ -179,7 +179,7 @@ namespace TelvoNia
 			// An existing id is loaded rather than inserted, and this replaces any values set on
 			// this object beforehand.
 			if(!Exists(guid)) {
-				SelrerioAppEx.Database.InsertItem(this, guid);
+				MproAppEx.Database.InsertItem(this, guid);
 			} else{
 				Load(guid);
 			}
@@ -187,14 +187,14 @@ namespace TelvoNia
 
 
 		/// <summary>
-		/// For Selrerio 7 databases, ordinary documents are written with a 1-byte placeholder and
+		/// For Mpro 7 databases, ordinary documents are written with a 1-byte placeholder and
 		/// Local cleared. The real bytes are then restored in memory only.
 		/// </summary>
 		public override void Update() {
 			byte[] docBytes = null;
 
-			// for Selrerio 7 databases, the document content is not stored (unless it is a link or url).
-			if( SelrerioAppEx.Database.UseSelrerio7Net && IsLink == false && IsUrl == false) {
+			// for Mpro 7 databases, the document content is not stored (unless it is a link or url).
+			if( MproAppEx.Database.UseMpro7Net && IsLink == false && IsUrl == false) {
 				Local = false;
 				docBytes = Document;
 				// The placeholder goes through the Document setter, so it is flagged as changed
@@ -202,7 +202,7 @@ namespace TelvoNia
 				Document = new byte[1];
 			}
 
-			SelrerioAppEx.Database.UpdateItem(this);
+			MproAppEx.Database.UpdateItem(this);
 
 			// Restoring the bytes marks "doc" as changed again. Clearing changed afterwards keeps
 			// the next update from writing the full content back.
@@ -229,7 +229,7 @@ namespace TelvoNia
 		public Guid UserId {
 			get {
 				// With no row yet, the logged-in user is reported as the owner.
-				if( dr == null) { return SelrerioAppEx.LoginUser; }
+				if( dr == null) { return MproAppEx.LoginUser; }
 				else return (Guid) dr["userid"];
 			}
 
@@ -295,7 +295,7 @@ namespace TelvoNia
 				// array is read from the resource on each call.
 				if( dr == null  || dr["thumbnail"] == DBNull.Value) {
 					// return default "no preview" image. 
-					Stream s = SelrerioAppEx.GetResourceStream("NoPreview.png");
+					Stream s = MproAppEx.GetResourceStream("NoPreview.png");
 					// Rewind first so the read starts at the beginning even if the stream was read
 					// before.
 					s.Position = 0;
@@ -417,19 +417,19 @@ namespace TelvoNia
 			get {
 				// With no row, the current UTC time is returned without conversion.
 				if( dr == null) { return DateTime.UtcNow;}
-				else return SelrerioAppEx_.ToLocalTime((DateTime) dr["date"]);
+				else return MproAppEx_.ToLocalTime((DateTime) dr["date"]);
 			}
 
-			set {	dr["date"] = SelrerioAppEx_.ToUniversalTime(value);	AddChanged(FieldInfo.FieldDataType.Date, "date");	}
+			set {	dr["date"] = MproAppEx_.ToUniversalTime(value);	AddChanged(FieldInfo.FieldDataType.Date, "date");	}
 		}
 
 		public DateTime Modified {
 			get {
 				if( dr == null) { return DateTime.UtcNow; }
-				else return SelrerioAppEx_.ToLocalTime((DateTime) dr["modified"]);
+				else return MproAppEx_.ToLocalTime((DateTime) dr["modified"]);
 			}
 
-			set {	dr["modified"] = SelrerioAppEx_.ToUniversalTime(value);	AddChanged(FieldInfo.FieldDataType.Date, "modified");	}
+			set {	dr["modified"] = MproAppEx_.ToUniversalTime(value);	AddChanged(FieldInfo.FieldDataType.Date, "modified");	}
 		}
 
 

@@ -2,7 +2,7 @@
  * Describes one data field for grid display: its name, caption, column width and position, numeric
  * formatting flags, and a field type with an optional list id. Instances come either from a name
  * and caption or from a field's XML definition. In the XML case the type attribute selects a
- * SelrerioFieldType, and for calc fields the loaded calc field's data type does. CompareTo orders
+ * MproFieldType, and for calc fields the loaded calc field's data type does. CompareTo orders
  * fields by caption or by index, and GetObjectData with the matching constructor serializes every
  * setting except the XML node.
  */
@@ -15,7 +15,7 @@ using System.Security.Permissions;
 namespace TelvoNia
 {
 	[Serializable()]
-	public class SelrerioFieldInfo : System.IComparable, ISerializable
+	public class MproFieldInfo : System.IComparable, ISerializable
 	{
 		private string name="",caption="";
 		private int index=0;
@@ -28,7 +28,7 @@ namespace TelvoNia
 		private int decimalPlaces = 0;
 		private bool isCurrency = false;
 		private bool isPercent = false;
-		private SelrerioFieldType fieldType=SelrerioFieldType.DFT_NONE;
+		private MproFieldType fieldType=MproFieldType.DFT_NONE;
 		private Guid list=Guid.Empty;
 		private bool scrollLock = false;
 
@@ -76,7 +76,7 @@ namespace TelvoNia
 			set { isPercent=value;if(isPercent){isCurrency=false;}}
 		}
 
-		public SelrerioFieldType FieldType
+		public MproFieldType FieldType
 		{
 			get {return fieldType;}
 		}
@@ -86,7 +86,7 @@ namespace TelvoNia
 			get {return list;}
 		}
 
-		public SelrerioFieldInfo(string n,string c)
+		public MproFieldInfo(string n,string c)
 		{
 			name=n;
 			caption=c;
@@ -95,7 +95,7 @@ namespace TelvoNia
 		/// <summary>
 		/// Creates field info from the XML definition of a field.
 		/// </summary>
-		public SelrerioFieldInfo(XmlNode xfld,TelvoNia db)
+		public MproFieldInfo(XmlNode xfld,TelvoNia db)
 		{
 			// The node must carry a name attribute, a caption child element and a type attribute;
 			// a type not listed below leaves fieldType at DFT_NONE.
@@ -112,20 +112,20 @@ namespace TelvoNia
 						// Date maps to DFT_DATE, Duration to DFT_INTERVAL, and Int and Decimal
 						// both to DFT_REAL; any other data type, or any exception while loading,
 						// leaves DFT_NONE.
-						SelrerioCalcField c=new SelrerioCalcField(db.SelrerioAppEx);
+						MproCalcField c=new MproCalcField(db.MproAppEx);
 						c.Load(new Guid(xfld.Attributes["guid"].Value));
 
 						switch(c.FieldDataType)
 						{
-							case SelrerioCalcField.CalcFieldDataType.Date:
-								fieldType=SelrerioFieldType.DFT_DATE;
+							case MproCalcField.CalcFieldDataType.Date:
+								fieldType=MproFieldType.DFT_DATE;
 								break;
-							case SelrerioCalcField.CalcFieldDataType.Duration:
-								fieldType=SelrerioFieldType.DFT_INTERVAL;
+							case MproCalcField.CalcFieldDataType.Duration:
+								fieldType=MproFieldType.DFT_INTERVAL;
 								break;
-							case SelrerioCalcField.CalcFieldDataType.Int:
-							case SelrerioCalcField.CalcFieldDataType.Decimal:
-								fieldType=SelrerioFieldType.DFT_REAL;
+							case MproCalcField.CalcFieldDataType.Int:
+							case MproCalcField.CalcFieldDataType.Decimal:
+								fieldType=MproFieldType.DFT_REAL;
 								break;
 						}
 					}
@@ -133,46 +133,46 @@ namespace TelvoNia
 					{}
 					break;
 				case "list":
-					fieldType=SelrerioFieldType.DFT_CHOICE;
+					fieldType=MproFieldType.DFT_CHOICE;
 					// The list attribute holds an integer list number that the database turns into
 					// the list's Guid.
 					list=db.GetListGuid(Convert.ToInt32(xfld.Attributes["list"].Value));
 					break;
 				case "text":
 				case "longtext":
-					fieldType=SelrerioFieldType.DFT_VSTRING;
+					fieldType=MproFieldType.DFT_VSTRING;
 					break;
 				case "datetime":
-					fieldType=SelrerioFieldType.DFT_DATE;
+					fieldType=MproFieldType.DFT_DATE;
 					break;
 				case "percent":
 				case "decimal":
-					fieldType=SelrerioFieldType.DFT_REAL;
+					fieldType=MproFieldType.DFT_REAL;
 					break;
 				case "score":
-					fieldType=SelrerioFieldType.DFT_SCORE;
+					fieldType=MproFieldType.DFT_SCORE;
 					break;
 				case "who":
-					fieldType=SelrerioFieldType.DFT_ARRAY;
+					fieldType=MproFieldType.DFT_ARRAY;
 					break;
 				case "bool":
-					fieldType=SelrerioFieldType.DFT_BOOL;
+					fieldType=MproFieldType.DFT_BOOL;
 					break;
 				case "duration":
-					fieldType=SelrerioFieldType.DFT_INTERVAL;
+					fieldType=MproFieldType.DFT_INTERVAL;
 					break;
 				case "whoid":
 				case "goalid":
 				case "whosource":
-					fieldType=SelrerioFieldType.DFT_ID;
+					fieldType=MproFieldType.DFT_ID;
 					break;
 				case "strategicid":
-					fieldType=SelrerioFieldType.DFT_STRATEGICID;
+					fieldType=MproFieldType.DFT_STRATEGICID;
 					break;
 			}
 		}
 
-        public SelrerioFieldInfo(SerializationInfo info, StreamingContext context)
+        public MproFieldInfo(SerializationInfo info, StreamingContext context)
         {
             name=info.GetString("name");
 			caption=info.GetString("caption");
@@ -187,7 +187,7 @@ namespace TelvoNia
 			isPercent = info.GetBoolean("isPercent");
 			// fieldType and list were written as strings, so they are parsed back by enum member
 			// name and Guid text; xfield is not part of the stream and stays null.
-			fieldType = (SelrerioFieldType)Enum.Parse(typeof(SelrerioFieldType),info.GetString("fieldType"));
+			fieldType = (MproFieldType)Enum.Parse(typeof(MproFieldType),info.GetString("fieldType"));
 			list = new Guid(info.GetString("list"));
 			scrollLock=info.GetBoolean("scrollLock");
         }
@@ -222,7 +222,7 @@ namespace TelvoNia
 
 		public int CompareTo(object obj)
 		{
-			SelrerioFieldInfo o=obj as SelrerioFieldInfo;
+			MproFieldInfo o=obj as MproFieldInfo;
 			// Uses only this instance's sortByCaption setting, which defaults to true; with it
 			// off, index 2 against index 5 gives -1 and equal indexes give 0.
 			if(sortByCaption)

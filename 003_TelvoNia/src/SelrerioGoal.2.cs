@@ -2,15 +2,15 @@
  * Maps the numbered user date fields userdate8 to userdate65 of dr onto DateTime properties, one
  * property per field. Every getter takes the same path: if dr is null, or the field holds DBNull,
  * it returns a fallback date freshly parsed from text. Otherwise it unboxes the stored DateTime
- * and passes it through SelrerioAppEx_.ToLocalTime. Every setter does nothing when dr is null.
- * Otherwise it stores SelrerioAppEx_.ToUniversalTime of the value and then reports the field name
+ * and passes it through MproAppEx_.ToLocalTime. Every setter does nothing when dr is null.
+ * Otherwise it stores MproAppEx_.ToUniversalTime of the value and then reports the field name
  * to AddChanged as a Date field. dr is the only state the properties share, and they need no
  * particular order of calls.
  */
 using System;
 
 namespace TelvoNia {
-    public partial class SelrerioGoal : SelrerioItem {
+    public partial class MproGoal : MproItem {
 
         #region userdate
         /// <summary>
@@ -25,17 +25,17 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     // DBNull marks an empty field. The fallback returned here is not passed
-                    // through SelrerioAppEx_.ToLocalTime, unlike stored values, so callers get it
+                    // through MproAppEx_.ToLocalTime, unlike stored values, so callers get it
                     // exactly as parsed.
                     if (dr["userdate8"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate8"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate8"]);
                 }
             }
             set {
                 // When dr is null, the assignment is dropped silently and nothing is recorded as
                 // changed.
                 if (dr != null) {
-                    dr["userdate8"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate8"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate8");
                 }
             }
@@ -51,14 +51,14 @@ namespace TelvoNia {
                     // userdate9 holds anything other than a DateTime. Only DBNull is treated as
                     // empty.
                     if (dr["userdate9"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate9"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate9"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The value is converted before it is stored, so userdate9 holds what
-                    // SelrerioAppEx_.ToUniversalTime returned, not the caller's own value.
-                    dr["userdate9"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // MproAppEx_.ToUniversalTime returned, not the caller's own value.
+                    dr["userdate9"] = MproAppEx_.ToUniversalTime(value);
                     // Change tracking runs after the assignment, so if storing into userdate9
                     // throws, AddChanged is never reached.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate9");
@@ -74,7 +74,7 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate10"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate10"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate10"]);
                 }
             }
             set {
@@ -82,7 +82,7 @@ namespace TelvoNia {
                     // The setter never writes DBNull. Reading an empty userdate10 and assigning
                     // the result back therefore stores the fallback as a real date instead of
                     // leaving the field empty.
-                    dr["userdate10"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate10"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate10");
                 }
             }
@@ -96,14 +96,14 @@ namespace TelvoNia {
                     // only by comparing with the fallback. A stored value that reads back as that
                     // same moment cannot be told apart from an empty field.
                     if (dr["userdate11"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate11"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate11"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The new value is not compared with the current content, so assigning the
                     // value already held still rewrites userdate11 and calls AddChanged again.
-                    dr["userdate11"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate11"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate11");
                 }
             }
@@ -112,16 +112,16 @@ namespace TelvoNia {
         public DateTime UserDate12 {
             get {
                 // Worked case: dr is null, so UserDate12 returns 1 January 1899 at 00:00 with Kind
-                // Unspecified, and SelrerioAppEx_.ToLocalTime is not called.
+                // Unspecified, and MproAppEx_.ToLocalTime is not called.
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate12"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate12"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate12"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate12"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate12"] = MproAppEx_.ToUniversalTime(value);
                     // FieldDataType.Date tags the entry as a date field. The name passed here must
                     // match the field written on the line above.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate12");
@@ -134,25 +134,25 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     // Worked case: userdate13 holds a DateTime, so this test fails. The else
-                    // branch unboxes the value and returns whatever SelrerioAppEx_.ToLocalTime
+                    // branch unboxes the value and returns whatever MproAppEx_.ToLocalTime
                     // gives for it.
                     if (dr["userdate13"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate13"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate13"]);
                 }
             }
             set {
                 // One null check guards both the store and the change record, so when dr is null
                 // neither step runs for userdate13.
                 if (dr != null) {
-                    dr["userdate13"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate13"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate13");
                 }
             }
         }
 
         /// <summary>
-        /// Reads of userdate14 go through SelrerioAppEx_.ToLocalTime and writes go through
-        /// SelrerioAppEx_.ToUniversalTime, so the stored form and the form callers see differ by
+        /// Reads of userdate14 go through MproAppEx_.ToLocalTime and writes go through
+        /// MproAppEx_.ToUniversalTime, so the stored form and the form callers see differ by
         /// that conversion.
         /// </summary>
         public DateTime UserDate14 {
@@ -160,14 +160,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate14"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate14"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate14"]);
                 }
             }
             set {
                 // When dr is null, a value set here is lost, and later reads keep returning the
                 // fallback.
                 if (dr != null) {
-                    dr["userdate14"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate14"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate14");
                 }
             }
@@ -180,12 +180,12 @@ namespace TelvoNia {
                     // This test runs only after the null check, because indexing a null dr would
                     // throw NullReferenceException.
                     if (dr["userdate15"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate15"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate15"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate15"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate15"] = MproAppEx_.ToUniversalTime(value);
                     // AddChanged runs after the store, so userdate15 already holds the converted
                     // value when it is called.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate15");
@@ -200,13 +200,13 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate16"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate16"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate16"]);
                 }
             }
             set {
                 // Skipped when dr is null, and UserDate16 then keeps returning the fallback.
                 if (dr != null) {
-                    dr["userdate16"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate16"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate16");
                 }
             }
@@ -219,12 +219,12 @@ namespace TelvoNia {
                     // An empty userdate17 gives the same result as a null dr, so a caller cannot
                     // tell which case produced the fallback.
                     if (dr["userdate17"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate17"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate17"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate17"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate17"] = MproAppEx_.ToUniversalTime(value);
                     // Each assignment to UserDate17 calls AddChanged once, with the Date type and
                     // the name userdate17.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate17");
@@ -239,14 +239,14 @@ namespace TelvoNia {
                     // Only DBNull counts as empty. Any DateTime stored, however early, is
                     // converted and returned.
                     if (dr["userdate18"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate18"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate18"]);
                 }
             }
             set {
                 if (dr != null) {
-                    // Example: setting UserDate18 stores SelrerioAppEx_.ToUniversalTime(value),
-                    // and the next read returns SelrerioAppEx_.ToLocalTime of that stored value.
-                    dr["userdate18"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // Example: setting UserDate18 stores MproAppEx_.ToUniversalTime(value),
+                    // and the next read returns MproAppEx_.ToLocalTime of that stored value.
+                    dr["userdate18"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate18");
                 }
             }
@@ -258,14 +258,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate19"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate19"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate19"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Writing back the fallback read from an empty userdate19 stores it as a
                     // converted real date, because DBNull is never written.
-                    dr["userdate19"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate19"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate19");
                 }
             }
@@ -278,13 +278,13 @@ namespace TelvoNia {
                     // The else path uses a (DateTime) cast, so a value of any other boxed type
                     // makes this getter throw instead of returning the fallback.
                     if (dr["userdate20"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate20"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate20"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Only the converted value reaches dr. The argument itself is not stored.
-                    dr["userdate20"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate20"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate20");
                 }
             }
@@ -297,12 +297,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate21"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate21"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate21"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate21"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate21"] = MproAppEx_.ToUniversalTime(value);
                     // This name must stay equal to the field assigned above, or the reported name
                     // will differ from the field actually written.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate21");
@@ -314,16 +314,16 @@ namespace TelvoNia {
             get {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
-                    // A filled userdate22 is handed to SelrerioAppEx_.ToLocalTime, while the
+                    // A filled userdate22 is handed to MproAppEx_.ToLocalTime, while the
                     // fallback never goes through that conversion.
                     if (dr["userdate22"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate22"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate22"]);
                 }
             }
             set {
                 // When dr is null, this setter does nothing and raises no exception.
                 if (dr != null) {
-                    dr["userdate22"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate22"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate22");
                 }
             }
@@ -336,14 +336,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate23"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate23"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate23"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The store and the change record run only together, both inside the null
                     // check.
-                    dr["userdate23"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate23"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate23");
                 }
             }
@@ -356,12 +356,12 @@ namespace TelvoNia {
                     // DBNull and a null dr are handled alike, so comparing with the fallback is
                     // the only way to detect an unset userdate24.
                     if (dr["userdate24"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate24"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate24"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate24"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate24"] = MproAppEx_.ToUniversalTime(value);
                     // The Date type constant and the literal field name form the same pair that
                     // every setter here passes.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate24");
@@ -376,14 +376,14 @@ namespace TelvoNia {
                     // A non-DateTime value in userdate25 makes the cast throw
                     // InvalidCastException, and no fallback is returned in that case.
                     if (dr["userdate25"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate25"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate25"]);
                 }
             }
             set {
                 // When dr is null the value is discarded, so assigning UserDate25 then has no
                 // lasting effect.
                 if (dr != null) {
-                    dr["userdate25"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate25"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate25");
                 }
             }
@@ -396,15 +396,15 @@ namespace TelvoNia {
                     // An empty userdate26 yields the fallback unconverted, while a filled one is
                     // unboxed and converted.
                     if (dr["userdate26"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate26"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate26"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Example: reading an empty userdate26 and writing the result back replaces
-                    // DBNull with SelrerioAppEx_.ToUniversalTime of the fallback, and AddChanged
+                    // DBNull with MproAppEx_.ToUniversalTime of the fallback, and AddChanged
                     // then reports userdate26.
-                    dr["userdate26"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate26"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate26");
                 }
             }
@@ -416,12 +416,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate27"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate27"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate27"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate27"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate27"] = MproAppEx_.ToUniversalTime(value);
                     // Assigning UserDate27 always records a change, even when the stored value
                     // stays the same, since no comparison is made first.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate27");
@@ -435,14 +435,14 @@ namespace TelvoNia {
                 else {
                     // Only userdate28 is consulted. No other field affects this result.
                     if (dr["userdate28"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate28"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate28"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The value is written first, and AddChanged is called only if that write did
                     // not throw.
-                    dr["userdate28"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate28"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate28");
                 }
             }
@@ -454,14 +454,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate29"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate29"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate29"]);
                 }
             }
             set {
                 if (dr != null) {
                     // userdate29 receives the universal form, and a later read passes it back
-                    // through SelrerioAppEx_.ToLocalTime.
-                    dr["userdate29"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // through MproAppEx_.ToLocalTime.
+                    dr["userdate29"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate29");
                 }
             }
@@ -474,12 +474,12 @@ namespace TelvoNia {
                     // Apart from a null dr, DBNull in userdate30 is the only case that returns the
                     // fallback.
                     if (dr["userdate30"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate30"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate30"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate30"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate30"] = MproAppEx_.ToUniversalTime(value);
                     // The change entry is typed Date, matching the DateTime held in userdate30.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate30");
                 }
@@ -492,14 +492,14 @@ namespace TelvoNia {
                 else {
                     // The getter neither writes to dr nor records a change.
                     if (dr["userdate31"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate31"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate31"]);
                 }
             }
             set {
                 // This check guards both the store and the change record, so with dr null neither
                 // runs.
                 if (dr != null) {
-                    dr["userdate31"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate31"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate31");
                 }
             }
@@ -511,12 +511,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate32"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate32"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate32"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate32"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate32"] = MproAppEx_.ToUniversalTime(value);
                     // Called after storing. The recorded change names userdate32 and uses the Date
                     // field type.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate32");
@@ -529,16 +529,16 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     // Worked case: userdate33 is DBNull, so this test succeeds and the fallback is
-                    // returned without calling SelrerioAppEx_.ToLocalTime.
+                    // returned without calling MproAppEx_.ToLocalTime.
                     if (dr["userdate33"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate33"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate33"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The assignment replaces whatever userdate33 held, including DBNull, with the
                     // converted value.
-                    dr["userdate33"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate33"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate33");
                 }
             }
@@ -550,14 +550,14 @@ namespace TelvoNia {
                 else {
                     // A stored userdate34 is unboxed, converted and returned directly.
                     if (dr["userdate34"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate34"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate34"]);
                 }
             }
             set {
                 if (dr != null) {
                     // DBNull is never written here, so once set, userdate34 cannot be emptied
                     // through this property.
-                    dr["userdate34"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate34"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate34");
                 }
             }
@@ -569,14 +569,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate35"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate35"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate35"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The write to userdate35 happens only when dr is not null. Otherwise the call
                     // does nothing.
-                    dr["userdate35"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate35"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate35");
                 }
             }
@@ -589,12 +589,12 @@ namespace TelvoNia {
                     // An empty field and a null dr give identical results, so the getter alone
                     // cannot show which happened.
                     if (dr["userdate36"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate36"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate36"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate36"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate36"] = MproAppEx_.ToUniversalTime(value);
                     // Each assignment adds a change entry for userdate36, tagged Date.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate36");
                 }
@@ -608,14 +608,14 @@ namespace TelvoNia {
                     // An InvalidCastException from the cast below reaches the caller, since
                     // nothing here catches it.
                     if (dr["userdate37"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate37"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate37"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The conversion happens before storage, so userdate37 holds
-                    // SelrerioAppEx_.ToUniversalTime(value).
-                    dr["userdate37"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // MproAppEx_.ToUniversalTime(value).
+                    dr["userdate37"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate37");
                 }
             }
@@ -627,14 +627,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate38"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate38"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate38"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Storing and change tracking are tied together: both happen, or, with dr
                     // null, neither does.
-                    dr["userdate38"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate38"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate38");
                 }
             }
@@ -646,12 +646,12 @@ namespace TelvoNia {
                 else {
                     // Returns the fallback for DBNull, and the converted stored date otherwise.
                     if (dr["userdate39"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate39"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate39"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate39"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate39"] = MproAppEx_.ToUniversalTime(value);
                     // Reported after the write, naming userdate39 with the Date field type.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate39");
                 }
@@ -663,16 +663,16 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     // Example: if userdate40 was set earlier through this property, the value
-                    // returned is SelrerioAppEx_.ToLocalTime applied to
-                    // SelrerioAppEx_.ToUniversalTime of that earlier value.
+                    // returned is MproAppEx_.ToLocalTime applied to
+                    // MproAppEx_.ToUniversalTime of that earlier value.
                     if (dr["userdate40"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate40"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate40"]);
                 }
             }
             set {
                 if (dr != null) {
                     // When dr is null, the value is dropped and no change is recorded.
-                    dr["userdate40"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate40"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate40");
                 }
             }
@@ -684,13 +684,13 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate41"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate41"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate41"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Each repeated assignment rewrites userdate41 and calls AddChanged again.
-                    dr["userdate41"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate41"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate41");
                 }
             }
@@ -702,12 +702,12 @@ namespace TelvoNia {
                 else {
                     // This test follows the null check because indexing a null dr would throw.
                     if (dr["userdate42"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate42"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate42"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate42"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate42"] = MproAppEx_.ToUniversalTime(value);
                     // The literal passed here must match the field written above.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate42");
                 }
@@ -721,13 +721,13 @@ namespace TelvoNia {
                     // Any DateTime in userdate43 is returned converted. Only DBNull maps to the
                     // fallback.
                     if (dr["userdate43"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate43"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate43"]);
                 }
             }
             set {
                 // With dr null, the setter returns without effect and without error.
                 if (dr != null) {
-                    dr["userdate43"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate43"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate43");
                 }
             }
@@ -739,14 +739,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate44"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate44"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate44"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Example: assigning the fallback read from an empty userdate44 stores its
                     // universal form, after which the field is no longer DBNull.
-                    dr["userdate44"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate44"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate44");
                 }
             }
@@ -758,13 +758,13 @@ namespace TelvoNia {
                 else {
                     // Reading UserDate45 leaves dr untouched and records no change.
                     if (dr["userdate45"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate45"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate45"]);
                 }
             }
             set {
                 if (dr != null) {
-                    // The stored form is whatever SelrerioAppEx_.ToUniversalTime returns.
-                    dr["userdate45"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // The stored form is whatever MproAppEx_.ToUniversalTime returns.
+                    dr["userdate45"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate45");
                 }
             }
@@ -777,12 +777,12 @@ namespace TelvoNia {
                     // Returns the fallback for an empty userdate46 and the converted value
                     // otherwise.
                     if (dr["userdate46"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate46"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate46"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate46"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate46"] = MproAppEx_.ToUniversalTime(value);
                     // The change for userdate46 is reported only after its value is in dr.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate46");
                 }
@@ -795,14 +795,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate47"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate47"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate47"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The assignment and AddChanged both sit inside the null check, so a null dr
                     // skips both.
-                    dr["userdate47"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate47"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate47");
                 }
             }
@@ -815,14 +815,14 @@ namespace TelvoNia {
                     // DBNull is the only value treated as empty, and any non-DateTime value makes
                     // the cast throw.
                     if (dr["userdate48"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate48"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate48"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Every assignment rewrites userdate48 and reports it, with no check for an
                     // unchanged value.
-                    dr["userdate48"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate48"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate48");
                 }
             }
@@ -834,14 +834,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate49"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate49"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate49"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The universal form goes into userdate49, and reads convert it back with
-                    // SelrerioAppEx_.ToLocalTime.
-                    dr["userdate49"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // MproAppEx_.ToLocalTime.
+                    dr["userdate49"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate49");
                 }
             }
@@ -854,12 +854,12 @@ namespace TelvoNia {
                     // An empty userdate50 returns the fallback exactly as parsed, with no time
                     // conversion.
                     if (dr["userdate50"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate50"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate50"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate50"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate50"] = MproAppEx_.ToUniversalTime(value);
                     // Tagged as a Date change for userdate50.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate50");
                 }
@@ -872,14 +872,14 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate51"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate51"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate51"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The setter cannot clear userdate51 back to DBNull, because any assigned
                     // value is stored as a date.
-                    dr["userdate51"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate51"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate51");
                 }
             }
@@ -891,14 +891,14 @@ namespace TelvoNia {
                 else {
                     // userdate52 is looked up only after dr is known to be non-null.
                     if (dr["userdate52"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate52"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate52"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The value is converted, stored and then recorded, so dr already holds the
                     // new content when AddChanged runs.
-                    dr["userdate52"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate52"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate52");
                 }
             }
@@ -910,13 +910,13 @@ namespace TelvoNia {
                 else {
                     // Returns the fallback for DBNull. A stored value is unboxed and converted.
                     if (dr["userdate53"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate53"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate53"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Skipped entirely when dr is null.
-                    dr["userdate53"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate53"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate53");
                 }
             }
@@ -928,12 +928,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate54"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate54"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate54"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate54"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate54"] = MproAppEx_.ToUniversalTime(value);
                     // Reports userdate54 as a changed Date field on every assignment.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate54");
                 }
@@ -946,13 +946,13 @@ namespace TelvoNia {
                 else {
                     // An empty userdate55 and a null dr both read as the fallback.
                     if (dr["userdate55"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate55"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate55"]);
                 }
             }
             set {
                 if (dr != null) {
                     // The universal form is stored, not the caller's value as given.
-                    dr["userdate55"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate55"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate55");
                 }
             }
@@ -964,13 +964,13 @@ namespace TelvoNia {
                 else {
                     // Any value other than DBNull must be a DateTime for the cast to succeed.
                     if (dr["userdate56"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate56"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate56"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Universal time is written into userdate56 only when dr is not null.
-                    dr["userdate56"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate56"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate56");
                 }
             }
@@ -982,12 +982,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate57"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate57"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate57"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate57"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate57"] = MproAppEx_.ToUniversalTime(value);
                     // Called after storing, so a failed write leaves no change entry for
                     // userdate57.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate57");
@@ -1001,14 +1001,14 @@ namespace TelvoNia {
                 else {
                     // Returns the fallback for an empty userdate58.
                     if (dr["userdate58"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate58"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate58"]);
                 }
             }
             set {
                 if (dr != null) {
                     // Writing the fallback back stores it as a real date rather than emptying the
                     // field.
-                    dr["userdate58"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate58"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate58");
                 }
             }
@@ -1020,12 +1020,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate59"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate59"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate59"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate59"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate59"] = MproAppEx_.ToUniversalTime(value);
                     // Marks userdate59 as a changed Date field.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate59");
                 }
@@ -1039,13 +1039,13 @@ namespace TelvoNia {
                     // A filled userdate60 is returned converted, while the fallback skips
                     // conversion.
                     if (dr["userdate60"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate60"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate60"]);
                 }
             }
             set {
                 // When dr is null, the value is ignored and nothing is marked changed.
                 if (dr != null) {
-                    dr["userdate60"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate60"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate60");
                 }
             }
@@ -1058,13 +1058,13 @@ namespace TelvoNia {
                     // DBNull maps to the fallback. Any other content must be a DateTime for the
                     // cast to succeed.
                     if (dr["userdate61"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate61"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate61"]);
                 }
             }
             set {
                 if (dr != null) {
-                    // Stores SelrerioAppEx_.ToUniversalTime(value) in userdate61.
-                    dr["userdate61"] = SelrerioAppEx_.ToUniversalTime(value);
+                    // Stores MproAppEx_.ToUniversalTime(value) in userdate61.
+                    dr["userdate61"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate61");
                 }
             }
@@ -1076,12 +1076,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate62"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate62"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate62"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate62"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate62"] = MproAppEx_.ToUniversalTime(value);
                     // The field name here must match the one written above.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate62");
                 }
@@ -1094,14 +1094,14 @@ namespace TelvoNia {
                 else {
                     // An empty userdate63 reads as the fallback.
                     if (dr["userdate63"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate63"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate63"]);
                 }
             }
             set {
                 if (dr != null) {
                     // No comparison with the old value is made, so each assignment rewrites and
                     // reports userdate63.
-                    dr["userdate63"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate63"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate63");
                 }
             }
@@ -1113,12 +1113,12 @@ namespace TelvoNia {
                 if (dr == null) return DateTime.Parse("1899-1-1");
                 else {
                     if (dr["userdate64"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate64"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate64"]);
                 }
             }
             set {
                 if (dr != null) {
-                    dr["userdate64"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate64"] = MproAppEx_.ToUniversalTime(value);
                     // Reported after the write, as a Date change named userdate64.
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate64");
                 }
@@ -1132,14 +1132,14 @@ namespace TelvoNia {
                     // userdate65 is the last field of the range and follows the same rule: empty,
                     // or dr null, reads as the fallback.
                     if (dr["userdate65"] == DBNull.Value) return DateTime.Parse("1899-1-1");
-                    else return SelrerioAppEx_.ToLocalTime((DateTime)dr["userdate65"]);
+                    else return MproAppEx_.ToLocalTime((DateTime)dr["userdate65"]);
                 }
             }
             set {
                 if (dr != null) {
                     // When dr is not null, userdate65 receives universal time and is then marked
                     // changed. When dr is null, nothing happens.
-                    dr["userdate65"] = SelrerioAppEx_.ToUniversalTime(value);
+                    dr["userdate65"] = MproAppEx_.ToUniversalTime(value);
                     AddChanged(FieldInfo.FieldDataType.Date, "userdate65");
                 }
             }

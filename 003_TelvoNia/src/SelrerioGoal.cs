@@ -2,11 +2,11 @@ using System;
 
 namespace TelvoNia
 {
-    public partial class SelrerioGoal : SelrerioItem
+    public partial class MproGoal : MproItem
     {
         public override void Update()
         {
-            SelrerioAppEx.Database.UpdateGoal(this);
+            MproAppEx.Database.UpdateGoal(this);
             changed.Clear();
         }
 

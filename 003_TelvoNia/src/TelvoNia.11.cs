@@ -992,7 +992,7 @@ namespace TelvoNia
                         // The event is raised only after the commit succeeds, so listeners never
                         // see an order that was rolled back.
                         if (MproAppEx.EnableDatabaseEvents)
-                            bv(this, new MproItemEventArgs(MproDataType.Goal, parent, MproAuditEntryType.ArrayOrder));
+                            onItemUpdated(this, new MproItemEventArgs(MproDataType.Goal, parent, MproAuditEntryType.ArrayOrder));
                     }
                     catch (Exception ex)
                     {

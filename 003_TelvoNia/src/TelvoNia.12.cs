@@ -260,14 +260,14 @@ namespace TelvoNia
                 }
                 if (MproAppEx.EnableDatabaseEvents)
                 {
-                    bv(this, new MproItemEventArgs(dataType, guid, MproAuditEntryType.Update));
+                    onItemUpdated(this, new MproItemEventArgs(dataType, guid, MproAuditEntryType.Update));
                     if (oldGoal != Guid.Empty)
                     {
-                        bv(this, new MproItemEventArgs(MproDataType.Goal, oldGoal, MproAuditEntryType.Update));
+                        onItemUpdated(this, new MproItemEventArgs(MproDataType.Goal, oldGoal, MproAuditEntryType.Update));
                     }
                     if (newGoal != Guid.Empty)
                     {
-                        bv(this, new MproItemEventArgs(MproDataType.Goal, newGoal, MproAuditEntryType.Update));
+                        onItemUpdated(this, new MproItemEventArgs(MproDataType.Goal, newGoal, MproAuditEntryType.Update));
                     }
                 }
             }
@@ -928,7 +928,7 @@ namespace TelvoNia
                 }
                 if (MproAppEx.EnableDatabaseEvents)
                 {
-                    bv(this, new MproItemEventArgs(MproDataType.Progress, prog.Id, MproAuditEntryType.Update));
+                    onItemUpdated(this, new MproItemEventArgs(MproDataType.Progress, prog.Id, MproAuditEntryType.Update));
                 }
             }
 		}

@@ -1,6 +1,6 @@
 /*
  * Keyword search over goals and documents, plus fetch-by-id and soft-delete, run either through
- * the remote service (when useSelrerio7Net is set) or as SQL on sqlcon. SearchAllGoals builds one
+ * the remote service (when useMpro7Net is set) or as SQL on sqlcon. SearchAllGoals builds one
  * visibility clause (or GetWhoClause for flat lists) and one keyword clause per field, runs the
  * query, narrows the rows with the view and active filters, and copies them into a fixed
  * ten-column table. Matching documents are then added only when at least one visible goal still
@@ -12,7 +12,7 @@ using System;
 using System.Text;
 using System.Collections;
 using System.Windows.Forms;
-using TelvoNia.Selrerio7Net;
+using TelvoNia.Mpro7Net;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -24,11 +24,11 @@ namespace TelvoNia
 		/// Event payload that wraps a SelrerioRecordUpdate built from the data type, record guid
 		/// and audit entry type; DeleteRecord raises it with the Delete entry type.
 		/// </summary>
-		public class SelrerioItemEventArgs :  EventArgs
+		public class MproItemEventArgs :  EventArgs
 		{
 			SelrerioRecordUpdate upd;
 
-			public SelrerioItemEventArgs(SelrerioDataType d, Guid g, SelrerioAuditEntryType t)
+			public MproItemEventArgs(MproDataType d, Guid g, MproAuditEntryType t)
 			{
 				upd=new SelrerioRecordUpdate(d,g,t);
 			}
@@ -50,12 +50,12 @@ namespace TelvoNia
 		/// Carries a message and an active flag; the constructor sets both fields, so the field
 		/// defaults hold only until construction finishes.
 		/// </summary>
-		public class Selrerio7NetEventArgs:  EventArgs
+		public class Mpro7NetEventArgs:  EventArgs
 		{
 			string msg="";
 			bool active=false;
 
-			public Selrerio7NetEventArgs(string m, bool a)
+			public Mpro7NetEventArgs(string m, bool a)
 			{
 				msg=m;
 				active=a;
@@ -104,18 +104,18 @@ namespace TelvoNia
 		/// list skips the goal search, and documents=false skips the document search. Guid.Empty
 		/// for viewf or activef skips that filter. whosource is always Guid.Empty.
 		/// </summary>
-		public DataSet SearchAllGoals(ArrayList fields, string[] keyWords, SelrerioKeywordOption opt, bool isFlatList, bool documents, Guid viewf, Guid activef, Guid user, Guid group, bool hideDone)
+		public DataSet SearchAllGoals(ArrayList fields, string[] keyWords, MproKeywordOption opt, bool isFlatList, bool documents, Guid viewf, Guid activef, Guid user, Guid group, bool hideDone)
 		{
 			DataSet stlist=null;
 			
 			// The remote path sends fields in serialized form and opt as its enum name, and
 			// returns whatever DataSet the service yields, without the local column layout below.
-			if (useSelrerio7Net==true)
+			if (useMpro7Net==true)
 			{
-				LogSelrerio7NetStart("SearchAllGoals","");
-				stlist=GetRemoteDataSet(selrerio7Net.SearchAllGoalsEx(selrerio7NetGuid, 
+				LogMpro7NetStart("SearchAllGoals","");
+				stlist=GetRemoteDataSet(mpro7Net.SearchAllGoalsEx(mpro7NetGuid, 
 					SerializeArrayList(fields),keyWords,opt.ToString(),isFlatList,documents,viewf,activef,user,group,hideDone));
-				LogSelrerio7NetEnd();
+				LogMpro7NetEnd();
 				return(stlist);
 			}
 
@@ -155,13 +155,13 @@ namespace TelvoNia
 					using(DataSet ds=new DataSet())
 					{
 
-						strbldr.Append("select * from SelrerioGoals where deleted=0");
-						// A System or EnterpriseManager login asking for all users and all groups
+						strbldr.Append("select * from MproGoals where deleted=0");
+						// A None or EnterpriseManager login asking for all users and all groups
 						// sees every undeleted goal, so the only condition added is the optional
 						// done-status exclusion.
 						if (IsSystemAllResource(user)==true && IsSystemAllGroup(group)==true
-							&& (SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.System
-							|| SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.EnterpriseManager))
+							&& (MproAppEx.LoginAccessType==MproUserAccessType.None
+							|| MproAppEx.LoginAccessType==MproUserAccessType.EnterpriseManager))
 						{
 							if (hideDone==true)
 							{
@@ -308,7 +308,7 @@ namespace TelvoNia
 
 							switch (opt)
 							{
-								case SelrerioKeywordOption.Any:
+								case MproKeywordOption.Any:
 									int s1=0;
 
 									// Keywords are trimmed, and any that become empty add no term,
@@ -355,7 +355,7 @@ namespace TelvoNia
 									}
 								break;
 
-								case SelrerioKeywordOption.All:
+								case MproKeywordOption.All:
 									// Same per-keyword handling as Any, except terms are joined
 									// with AND, so one field must contain every keyword.
 									int s2=0;
@@ -399,7 +399,7 @@ namespace TelvoNia
 								// Exact joins the trimmed, non-empty keywords with single spaces
 								// into one phrase. Example: [" big ", "", "plan"] gives "big
 								// plan", matched as one contains-pattern.
-								case SelrerioKeywordOption.Exact:
+								case MproKeywordOption.Exact:
 									string s3="";
 
 									for (int i=0;i<keyWords.Length;i++)
@@ -462,16 +462,16 @@ namespace TelvoNia
 						// filter and follows hideDone for the active filter.
 						if (viewf!=Guid.Empty)
 						{
-							SelrerioFilter mf=GetFilter(viewf);
+							MproFilter mf=GetFilter(viewf);
 
-							FilterDataSet(SelrerioDataType.Goal,ds,mf,true,true,false);
+							FilterDataSet(MproDataType.Goal,ds,mf,true,true,false);
 						}
 
 						if (activef!=Guid.Empty)
 						{
-							SelrerioFilter mf=GetFilter(activef);
+							MproFilter mf=GetFilter(activef);
 
-							FilterDataSet(SelrerioDataType.Goal,ds,mf,true,hideDone,false);
+							FilterDataSet(MproDataType.Goal,ds,mf,true,hideDone,false);
 						}
 
 						if (ds.Tables.Count>0)
@@ -512,7 +512,7 @@ namespace TelvoNia
 					switch (opt)
 					{
 
-						case SelrerioKeywordOption.Any:
+						case MproKeywordOption.Any:
 							int s1=0;
 
 							for (int i=0;i<keyWords.Length;i++)
@@ -560,7 +560,7 @@ namespace TelvoNia
 						// In All mode each keyword becomes a parenthesised (description or title)
 						// pair, and the pairs are joined by AND, so every keyword must appear in
 						// one of the two columns.
-						case SelrerioKeywordOption.All:
+						case MproKeywordOption.All:
 							int s2=0;
 
 							for (int i=0;i<keyWords.Length;i++)
@@ -607,7 +607,7 @@ namespace TelvoNia
 
 						// Same phrase building as the goal Exact case; the single phrase is tested
 						// against description and title.
-						case SelrerioKeywordOption.Exact:
+						case MproKeywordOption.Exact:
 							string s3="";
 
 							for (int i=0;i<keyWords.Length;i++)
@@ -672,11 +672,11 @@ namespace TelvoNia
 							da.SelectCommand.Parameters.Clear();
 							// A goal is linked to a document when the document guid appears
 							// anywhere in the goal's documents text.
-							strbldr.AppendFormat("select * from SelrerioGoals where deleted=0 and documents like '%{0}%'",dr["guid"]);
+							strbldr.AppendFormat("select * from MproGoals where deleted=0 and documents like '%{0}%'",dr["guid"]);
 
 							if (IsSystemAllResource(user)==true && IsSystemAllGroup(group)==true
-								&& (SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.System
-								|| SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.EnterpriseManager))
+								&& (MproAppEx.LoginAccessType==MproUserAccessType.None
+								|| MproAppEx.LoginAccessType==MproUserAccessType.EnterpriseManager))
 							{
 								if (hideDone==true)
 								{
@@ -797,16 +797,16 @@ namespace TelvoNia
 
 								if (viewf!=Guid.Empty)
 								{
-									SelrerioFilter mf=GetFilter(viewf);
+									MproFilter mf=GetFilter(viewf);
 
-									FilterDataSet(SelrerioDataType.Goal,ds,mf,true,true,false);
+									FilterDataSet(MproDataType.Goal,ds,mf,true,true,false);
 								}
 
 								if (activef!=Guid.Empty)
 								{
-									SelrerioFilter mf=GetFilter(activef);
+									MproFilter mf=GetFilter(activef);
 
-									FilterDataSet(SelrerioDataType.Goal,ds,mf,true,hideDone,false);
+									FilterDataSet(MproDataType.Goal,ds,mf,true,hideDone,false);
 								}
 
 								// The document row is added only if at least one goal survives the
@@ -841,7 +841,7 @@ namespace TelvoNia
 		
 		/// <summary>
 		/// Builds an " and (...)" condition on the who column for flat lists. It returns an empty
-		/// string for a System or EnterpriseManager login asking for all users and all groups. For
+		/// string for a None or EnterpriseManager login asking for all users and all groups. For
 		/// a specific user it yields " and (who like '%G%' or who like '%A%'  or who like '%U%')".
 		/// </summary>
 		string GetWhoClause(Guid user, Guid group)
@@ -851,8 +851,8 @@ namespace TelvoNia
 			if (user==systemAllUser)
 			{
 				if (group==systemAllGroup
-					&& (SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.System
-					|| SelrerioAppEx.LoginAccessType==SelrerioUserAccessType.EnterpriseManager))
+					&& (MproAppEx.LoginAccessType==MproUserAccessType.None
+					|| MproAppEx.LoginAccessType==MproUserAccessType.EnterpriseManager))
 				{
 					;
 				}
@@ -924,7 +924,7 @@ namespace TelvoNia
 		{
 			DataSet ds=null;
 
-			if(useSelrerio7Net==false)
+			if(useMpro7Net==false)
 			{
 				StringBuilder sb=new StringBuilder(4096);
 				sb.Append("select * from mproprogress where guid in (");
@@ -959,7 +959,7 @@ namespace TelvoNia
 		{
 			DataSet ds=null;
 
-			if(useSelrerio7Net==false)
+			if(useMpro7Net==false)
 			{
 				StringBuilder sb=new StringBuilder(4096);
 				sb.Append("select * from mprodocuments where guid in (");
@@ -993,7 +993,7 @@ namespace TelvoNia
 		public DataSet GetTodos(ArrayList a)
 		{
 			DataSet ds=null;
-			if(useSelrerio7Net==false)
+			if(useMpro7Net==false)
 			{
 				ds=new DataSet();
 				StringBuilder sb=new StringBuilder(4096);
@@ -1028,7 +1028,7 @@ namespace TelvoNia
 		{
 			DataSet ds=null;
 
-			if(useSelrerio7Net==false)
+			if(useMpro7Net==false)
 			{
 				StringBuilder sb=new StringBuilder(4096);
 				sb.Append("select * from mproevents where guid in (");
@@ -1060,11 +1060,11 @@ namespace TelvoNia
 		/// counters and links on the goals it belongs to. Failures are shown through ShowError and
 		/// not rethrown.
 		/// </summary>
-		public void DeleteRecord(SelrerioDataType dtype, Guid guid)
+		public void DeleteRecord(MproDataType dtype, Guid guid)
 		{
-			if (useSelrerio7Net==true)
+			if (useMpro7Net==true)
 			{
-				CallSelrerio7NetMethod("DeleteRecord",new string[]{"dataType",dtype.ToString(),"guid",guid.ToString()});
+				CallMpro7NetMethod("DeleteRecord",new string[]{"dataType",dtype.ToString(),"guid",guid.ToString()});
 				return;
 			}
 
@@ -1111,13 +1111,13 @@ namespace TelvoNia
 
 						switch (dtype)
 						{
-							case SelrerioDataType.Choice:
-								sql="select list from SelrerioChoices where guid=@gui";
+							case MproDataType.Choice:
+								sql="select list from MproChoices where guid=@gui";
 								cmd.CommandText=sql;
 								// These casts throw if the choice or list row yields null; the
 								// exception is caught below and the transaction is rolled back.
 								Guid setl=(Guid)cmd.ExecuteScalar();
-								sql="select mproid from SelrerioLists where guid=@lst";
+								sql="select mproid from MproLists where guid=@lst";
 								cmd.CommandText=sql;
 								cmd.Parameters.Clear();
 								cmd.Parameters.AddWithValue("@lst",setl);
@@ -1127,7 +1127,7 @@ namespace TelvoNia
 									case 30:
 									case 40:
 										//list choice deleted, set rollup flag to update all goal status or risk
-										SelrerioAppEx.NeedListRollup=true;
+										MproAppEx.NeedListRollup=true;
 										break;
 
 									default:
@@ -1139,7 +1139,7 @@ namespace TelvoNia
 							// Decrements the parent goal's events count. The events>0 condition
 							// keeps it from going negative, and the goal's timestamp is set to the
 							// current UTC ticks.
-							case SelrerioDataType.Event: //decrement goal events
+							case MproDataType.Event: //decrement goal events
 								sql=String.Format("select goal from {0} where guid=@gui",tname);
 								cmd.CommandText=sql;
 								Guid parent=(Guid)cmd.ExecuteScalar();
@@ -1147,7 +1147,7 @@ namespace TelvoNia
 								if (parent!=Guid.Empty)
 								{
 									parentEvGoal=parent;
-									sql="update selrerioGoals set events=events-1,timestamp=@ticks where guid=@gui and events>0";
+									sql="update mproGoals set events=events-1,timestamp=@ticks where guid=@gui and events>0";
 
 									cmd.CommandText=sql;
 									// Parameters are cleared so that @gui now names the parent
@@ -1159,7 +1159,7 @@ namespace TelvoNia
 								}
 								break;
 
-							case SelrerioDataType.Todo: //decrement goal todos
+							case MproDataType.Todo: //decrement goal todos
 								sql="select goal from "+tname+" where guid=@gui";
 								cmd.CommandText=sql;
 								Guid todoparent=(Guid)cmd.ExecuteScalar();
@@ -1167,7 +1167,7 @@ namespace TelvoNia
 								if (todoparent!=Guid.Empty)
 								{
 									parentEvGoal=todoparent;
-									sql="update selrerioGoals set todos=todos-1,timestamp=@ticks where guid=@gui and todos>0";
+									sql="update mproGoals set todos=todos-1,timestamp=@ticks where guid=@gui and todos>0";
 
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
@@ -1180,7 +1180,7 @@ namespace TelvoNia
 							// Same decrement for alerts. The parameters are then reset so that
 							// @gui is the alert again when its mproalertusers rows are flagged
 							// deleted.
-							case SelrerioDataType.Alert: //decrement goal alerts
+							case MproDataType.Alert: //decrement goal alerts
 								sql="select goal from "+tname+" where guid=@gui";
 								cmd.CommandText=sql;
 								Guid alertparent=(Guid)cmd.ExecuteScalar();
@@ -1188,7 +1188,7 @@ namespace TelvoNia
 								if (alertparent!=Guid.Empty)
 								{
 									parentEvGoal=alertparent;
-									sql="update selrerioGoals set alerts=alerts-1,timestamp=@ticks where guid=@gui and alerts>0";
+									sql="update mproGoals set alerts=alerts-1,timestamp=@ticks where guid=@gui and alerts>0";
 
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
@@ -1205,19 +1205,19 @@ namespace TelvoNia
 								cmd.ExecuteNonQuery();
 								break;
 
-							case SelrerioDataType.Goal:
+							case MproDataType.Goal:
 								//clear related assignments
-								sql="update SelrerioTodos set goal=@empty,timestamp=@ticks where goal=@gui";
+								sql="update MproTodos set goal=@empty,timestamp=@ticks where goal=@gui";
 								cmd.CommandText=sql;
 								cmd.Parameters.Clear();
 								cmd.Parameters.AddWithValue("@gui",guid);
 								cmd.Parameters.AddWithValue("@ticks",DateTime.UtcNow.Ticks);
 								cmd.Parameters.AddWithValue("@empty",Guid.Empty);
 								cmd.ExecuteNonQuery();
-								sql="update SelrerioEvents set goal=@empty,timestamp=@ticks where goal=@gui";
+								sql="update MproEvents set goal=@empty,timestamp=@ticks where goal=@gui";
 								cmd.CommandText=sql;
 								cmd.ExecuteNonQuery();
-								sql="update SelrerioProgress set goal=@empty,timestamp=@ticks where goal=@gui";
+								sql="update MproProgress set goal=@empty,timestamp=@ticks where goal=@gui";
 								cmd.CommandText=sql;
 								cmd.ExecuteNonQuery();
 
@@ -1229,7 +1229,7 @@ namespace TelvoNia
 								parentGoal=(Guid)cmd.ExecuteScalar();
 								if (parentGoal!=Guid.Empty)
 								{
-									sql="update selrerioGoals set subs=subs-1,timestamp=@ticks where guid=@gui and subs>0";
+									sql="update mproGoals set subs=subs-1,timestamp=@ticks where guid=@gui and subs>0";
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
 									cmd.Parameters.AddWithValue("@ticks",DateTime.UtcNow.Ticks);
@@ -1238,7 +1238,7 @@ namespace TelvoNia
 
 									//force iteration of rollup fields after parent goal removal to capture sub-goal missing values
 									int ifault=0;
-									FastRollup(parentGoal,SelrerioGoal.GetRollupFields(),tr,true,ref ifault);
+									FastRollup(parentGoal,MproGoal.GetRollupFields(),tr,true,ref ifault);
 									
 									ArrayList db=new ArrayList();
 									db.Add(new FieldInfo(FieldInfo.FieldDataType.GUID,"status"));
@@ -1250,7 +1250,7 @@ namespace TelvoNia
 								}
 
 								//move sub-goals to next i/o parent
-								sql="select count(guid) from SelrerioGoals where parent=@gui and deleted=0";
+								sql="select count(guid) from MproGoals where parent=@gui and deleted=0";
 								cmd.CommandText=sql;
 								cmd.Parameters.Clear();
 								cmd.Parameters.AddWithValue("@gui",guid);
@@ -1258,14 +1258,14 @@ namespace TelvoNia
 
 								if (cnt>0)
 								{
-									sql="update SelrerioGoals set subs=subs+"+cnt+",timestamp=@ticks where guid=@gui";
+									sql="update MproGoals set subs=subs+"+cnt+",timestamp=@ticks where guid=@gui";
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
 									cmd.Parameters.AddWithValue("@ticks",DateTime.UtcNow.Ticks);
 									cmd.Parameters.AddWithValue("@gui",parentGoal);
 									cmd.ExecuteNonQuery();
 
-									sql="update SelrerioGoals set parent=@p,timestamp=@ticks where parent=@gui and deleted=0";
+									sql="update MproGoals set parent=@p,timestamp=@ticks where parent=@gui and deleted=0";
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
 									cmd.Parameters.AddWithValue("@gui",guid);
@@ -1279,7 +1279,7 @@ namespace TelvoNia
 							// first undeleted progress row the query returns, or 0 if none remain.
 							// The deleted row is excluded because it was already flagged in this
 							// transaction.
-							case SelrerioDataType.Progress:
+							case MproDataType.Progress:
 								sql="select goal from "+tname+" where guid=@gui";
 								cmd.CommandText=sql;
 								Guid progparent=(Guid)cmd.ExecuteScalar();
@@ -1289,7 +1289,7 @@ namespace TelvoNia
 								{
 									parentEvGoal=progparent;
 									//fetch a result for parent
-									sql="select top 1 usernum4 from SelrerioProgress where goal=@gui and deleted=0";
+									sql="select top 1 usernum4 from MproProgress where goal=@gui and deleted=0";
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
 									cmd.Parameters.AddWithValue("@gui",progparent);
@@ -1299,7 +1299,7 @@ namespace TelvoNia
 									{
 										latestResult=(decimal)oo2;
 									}
-									sql="update selrerioGoals set progs=progs-1,results=@results,timestamp=@ticks where guid=@gui and progs>0";
+									sql="update mproGoals set progs=progs-1,results=@results,timestamp=@ticks where guid=@gui and progs>0";
 
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
@@ -1312,7 +1312,7 @@ namespace TelvoNia
 
 							// Time cards change no counter here; the goal's hours are recomputed
 							// by RefreshGoalHours inside the transaction.
-							case SelrerioDataType.TimeCard:
+							case MproDataType.TimeCard:
 								sql="select goal from "+tname+" where guid=@gui";
 								cmd.CommandText=sql;
 								Guid tcgol=(Guid)cmd.ExecuteScalar();
@@ -1325,10 +1325,10 @@ namespace TelvoNia
 
 						// The audit entry is written with the open transaction, so a rollback also
 						// removes it.
-						if (SelrerioAppEx.EnableAudit==true)
+						if (MproAppEx.EnableAudit==true)
 						{
 							//new audit entry
-							new SelrerioAudit(dtype,guid,"",SelrerioAuditEntryType.Delete,"",tr,this);
+							new MproAudit(dtype,guid,"",MproAuditEntryType.Delete,"",tr,this);
 						}
 
 						tr.Commit();
@@ -1345,24 +1345,24 @@ namespace TelvoNia
 						{
 							//runtimes have it occur after dropped connections or such- ignore errors
 						}
-						SelrerioAppEx.ShowError(e);
+						MproAppEx.ShowError(e);
 					}
 				}
 			}
 
 			// Runs after the transaction whether or not it committed. parentGoal stays Guid.Empty
 			// unless a goal with a parent was read above.
-			if (dtype==SelrerioDataType.Goal)
+			if (dtype==MproDataType.Goal)
 			{
-				RenumberGoalArray(parentGoal);
+				RenumberGoals(parentGoal);
 			}
 
 			// signal db events
-			if (this.SelrerioAppEx.EnableDatabaseEvents==true)
+			if (this.MproAppEx.EnableDatabaseEvents==true)
 			{
 				// Raised only when database events are enabled, with the data type, record guid
 				// and the Delete entry type.
-				this.bu(this,new SelrerioItemEventArgs(dtype,guid,SelrerioAuditEntryType.Delete));
+				this.onItemDeleted(this,new MproItemEventArgs(dtype,guid,MproAuditEntryType.Delete));
 			}
 		}
 

@@ -26,13 +26,13 @@ namespace TelvoNia
         /// <summary>
         /// Definition of event triggered when data item is updated.
         /// </summary>
-		public delegate void ItemUpdated(TelvoNia db, SelrerioItemEventArgs e);
+		public delegate void ItemUpdated(TelvoNia db, MproItemEventArgs e);
 
         /// <summary>
         /// Definition of event triggered when data item is deleted from database.
         /// </summary>
-		public delegate void ItemDeleted(TelvoNia db, SelrerioItemEventArgs e);
+		public delegate void ItemDeleted(TelvoNia db, MproItemEventArgs e);
 
-		public delegate void Selrerio7NetEvent(TelvoNia db, Selrerio7NetEventArgs e);
+		public delegate void Mpro7NetEvent(TelvoNia db, Mpro7NetEventArgs e);
 	}
 }

@@ -508,6 +508,14 @@ namespace TelvoNia
             }
         }
 
+        public Guid GoalDoneGuid
+        {
+            get
+            {
+                return this.goalDoneGuid;
+            }
+        }
+
         public DataSet GetCalendarItems(Guid user)
         {
             DataSet set = null;
@@ -823,11 +831,11 @@ namespace TelvoNia
                     this.RefreshGoalHours(tc.Goal);
                     if (this.MproAppEx.EnableDatabaseEvents)
                     {
-                        this.bv(this, new MproItemEventArgs(MproDataType.TimeCard, tc.Id, MproAuditEntryType.Update));
-                        this.bv(this, new MproItemEventArgs(MproDataType.Goal, tc.Goal, MproAuditEntryType.Update));
+                        this.onItemUpdated(this, new MproItemEventArgs(MproDataType.TimeCard, tc.Id, MproAuditEntryType.Update));
+                        this.onItemUpdated(this, new MproItemEventArgs(MproDataType.Goal, tc.Goal, MproAuditEntryType.Update));
                         if ((empty != Guid.Empty) && (empty != tc.Goal))
                         {
-                            this.bv(this, new MproItemEventArgs(MproDataType.Goal, empty, MproAuditEntryType.Update));
+                            this.onItemUpdated(this, new MproItemEventArgs(MproDataType.Goal, empty, MproAuditEntryType.Update));
                         }
                     }
                 }

@@ -343,12 +343,12 @@ namespace TelvoNia
 			{
 				// The outer try/finally hides the progress display even if disabling events or
 				// starting the transaction throws.
-				SelrerioAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
+				MproAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
 				try
 				{
 					// Database events are switched off while the version row changes, and the
 					// inner finally switches them back on whatever happens.
-					SelrerioAppEx.EnableDatabaseEvents = false;
+					MproAppEx.EnableDatabaseEvents = false;
 					using (SqlTransaction sqlt = sqlcon.BeginTransaction())
 					{
 						try
@@ -378,24 +378,24 @@ namespace TelvoNia
 							// A failure is rolled back and shown to the user but not rethrown. The
 							// caller goes on to the next step, and that step's version update then
 							// finds no row at its expected version.
-							SelrerioAppEx.ShowError(e);
+							MproAppEx.ShowError(e);
 						}
 					}
 				}
 				finally
 				{
-					SelrerioAppEx.EnableDatabaseEvents = true;
+					MproAppEx.EnableDatabaseEvents = true;
 				}
 
 			}
 			finally
 			{
-				SelrerioAppEx.HideGlobalProgress();
+				MproAppEx.HideGlobalProgress();
 			}
 		}
 
 		/// <summary>
-		/// This adds the date columns userdate51 to userdate70 to SelrerioGoals. When columnsOnly
+		/// This adds the date columns userdate51 to userdate70 to MproGoals. When columnsOnly
 		/// is false, it also appends matching field definitions to the "goalfields" config and
 		/// saves them.
 		/// </summary>
@@ -417,7 +417,7 @@ namespace TelvoNia
 					{
 
 						StringBuilder sb = new StringBuilder();
-						sb.Append("alter table SelrerioGoals add ");
+						sb.Append("alter table MproGoals add ");
 						// The loop runs 20 times, for i = 51 through 70.
 						for (int i = 51; i < 51 + 20; i++)
 						{
@@ -431,7 +431,7 @@ namespace TelvoNia
 						sqlc.ExecuteNonQuery();
 
 						sb = new StringBuilder();
-						sb.Append("update SelrerioGoals set ");
+						sb.Append("update MproGoals set ");
 						for (int i = 51; i < 51 + 20; i++)
 						{
 							// Assigning 0 to a datetime column stores the SQL Server base date,
@@ -476,11 +476,11 @@ namespace TelvoNia
 
 					}
 
-					if (SelrerioAppEx.EnableAudit && columnsOnly == false)
+					if (MproAppEx.EnableAudit && columnsOnly == false)
 					{
 						// The audit entry is created inside the same transaction, so a rollback
 						// discards it together with the columns.
-						SelrerioAudit audit = new SelrerioAudit(SelrerioDataType.Goal, Guid.Empty, "", SelrerioAuditEntryType.AnalysisExtensions, "", sqlt, this);
+						MproAudit audit = new MproAudit(MproDataType.Goal, Guid.Empty, "", MproAuditEntryType.AnalysisExtensions, "", sqlt, this);
 
 
 					}
@@ -495,7 +495,7 @@ namespace TelvoNia
 				{
 					try { sqlt.Rollback(); }
 					catch { }
-					SelrerioAppEx.ShowError(e);
+					MproAppEx.ShowError(e);
 				}
 			}
 
@@ -508,7 +508,7 @@ namespace TelvoNia
 
 				// The field XML is also stored as a generic record with Type "goalfields" and Tag
 				// "Fields". The record is created when none is found and updated otherwise.
-				SelrerioGeneric configg = new SelrerioGeneric(SelrerioAppEx);
+				MproGeneric configg = new MproGeneric(MproAppEx);
 				string tag = "goalfields";
 				if (configg.Find(tag, "Fields") == false)
 				{
@@ -526,21 +526,21 @@ namespace TelvoNia
 
 		/// <summary>
 		/// This adds the list columns userlist21 to userlist30. When columnsOnly is false, it also
-		/// creates a list for each column and registers field definitions. With useSelrerio7Net
-		/// set, the work goes to CallSelrerio7NetMethod instead, and columnsOnly is not passed on.
+		/// creates a list for each column and registers field definitions. With useMpro7Net
+		/// set, the work goes to CallMpro7NetMethod instead, and columnsOnly is not passed on.
 		/// </summary>
 		public void CreateAnalysisExtensionsV3(bool columnsOnly)
 		{
-			if (useSelrerio7Net)
+			if (useMpro7Net)
 			{
-				CallSelrerio7NetMethod("CreateAnalysisExtensionsV3");
+				CallMpro7NetMethod("CreateAnalysisExtensionsV3");
 			}
 			else
 			{
 				// The previous event setting is saved and restored afterwards, instead of being
 				// forced back to true as in the numbered steps.
-				bool prevEvents = SelrerioAppEx.EnableDatabaseEvents;
-				SelrerioAppEx.EnableDatabaseEvents = false;
+				bool prevEvents = MproAppEx.EnableDatabaseEvents;
+				MproAppEx.EnableDatabaseEvents = false;
 
 				XmlDocument doc = new XmlDocument();
 
@@ -556,7 +556,7 @@ namespace TelvoNia
 						{
 
 							StringBuilder sb = new StringBuilder();
-							sb.Append("alter table SelrerioGoals add ");
+							sb.Append("alter table MproGoals add ");
 							// The loop runs 10 times, for i = 21 through 30.
 							for (int i = 21; i < 21 + 10; i++)
 							{
@@ -573,7 +573,7 @@ namespace TelvoNia
 							sqlc.ExecuteNonQuery();
 
 							sb = new StringBuilder();
-							sb.Append("update SelrerioGoals set ");
+							sb.Append("update MproGoals set ");
 							for (int i = 21; i < 21 + 10; i++)
 							{
 								sb.Append("[userlist" + i.ToString() + "]=@empty,");
@@ -608,7 +608,7 @@ namespace TelvoNia
 
 									attr = doc.CreateAttribute("list");
 									// The list id is 5000 plus the column number. For example,
-									// userlist21 uses list 5021, which is the same SelrerioId
+									// userlist21 uses list 5021, which is the same MproId
 									// given to the list created after the commit.
 									attr.Value = (5000 + i).ToString();
 									node.Attributes.Append(attr);
@@ -623,9 +623,9 @@ namespace TelvoNia
 
 						}
 
-						if (SelrerioAppEx.EnableAudit && columnsOnly == false)
+						if (MproAppEx.EnableAudit && columnsOnly == false)
 						{
-							SelrerioAudit audit = new SelrerioAudit(SelrerioDataType.Goal, Guid.Empty, "", SelrerioAuditEntryType.AnalysisExtensions, "", sqlt, this);
+							MproAudit audit = new MproAudit(MproDataType.Goal, Guid.Empty, "", MproAuditEntryType.AnalysisExtensions, "", sqlt, this);
 
 
 						}
@@ -638,15 +638,15 @@ namespace TelvoNia
 						{
 							for (int i = 21; i < 21 + 10; i++)
 							{
-								SelrerioList l = new SelrerioList(SelrerioAppEx);
+								MproList l = new MproList(MproAppEx);
 								l.Create();
-								l.SelrerioId = 5000 + i;
+								l.MproId = 5000 + i;
 								l.Text = "User Defined List " + i.ToString();
 								l.Update();
 							}
 
 							PutConfig("goalfields", "*", "*", doc.OuterXml);
-							SelrerioGeneric configg = new SelrerioGeneric(SelrerioAppEx);
+							MproGeneric configg = new MproGeneric(MproAppEx);
 							string tag = "goalfields";
 							if (configg.Find(tag, "Fields") == false)
 							{
@@ -664,29 +664,29 @@ namespace TelvoNia
 					{
 						try { sqlt.Rollback(); }
 						catch { }
-						SelrerioAppEx.ShowError(e);
+						MproAppEx.ShowError(e);
 					}
 				}
 				// This line is not in a finally block, so an exception thrown before it leaves
 				// events disabled.
-				SelrerioAppEx.EnableDatabaseEvents = prevEvents;
+				MproAppEx.EnableDatabaseEvents = prevEvents;
 			}
 		}
 		/// <summary>
 		/// This step runs from version 20 to 21. It may add analysis extension columns, then adds
-		/// field2override and calcvalue to SelrerioCalcFields.
+		/// field2override and calcvalue to MproCalcFields.
 		/// </summary>
 		void UpdateDatabaseV20()
 		{
 			try
 			{
-				SelrerioAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
+				MproAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
 				try
 				{
 					// The lock is taken before any change, and the finally block releases it on
 					// every path.
 					LockDatabase();
-					SelrerioAppEx.EnableDatabaseEvents = false;
+					MproAppEx.EnableDatabaseEvents = false;
 
 
 
@@ -706,7 +706,7 @@ namespace TelvoNia
 							using (SqlCommand sqlc = new SqlCommand(sql, sqlcon, sqlt))
 							{
 
-								sql = "alter table SelrerioCalcFields add [field2override] bit null,[calcvalue] text COLLATE Latin1_General_CI_AS NULL";
+								sql = "alter table MproCalcFields add [field2override] bit null,[calcvalue] text COLLATE Latin1_General_CI_AS NULL";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
@@ -714,7 +714,7 @@ namespace TelvoNia
 
 								// Existing rows get explicit values instead of NULL in the new
 								// columns.
-								sql = "update SelrerioCalcFields set field2override=0,calcvalue='0'";
+								sql = "update MproCalcFields set field2override=0,calcvalue='0'";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
@@ -738,36 +738,36 @@ namespace TelvoNia
 								sqlt.Rollback();
 							}
 							catch { }
-							SelrerioAppEx.ShowError(e);
+							MproAppEx.ShowError(e);
 						}
 					}
 				}
 				finally
 				{
 					UnlockDatabase();
-					SelrerioAppEx.EnableDatabaseEvents = true;
+					MproAppEx.EnableDatabaseEvents = true;
 				}
 
 			}
 			finally
 			{
-				SelrerioAppEx.HideGlobalProgress();
+				MproAppEx.HideGlobalProgress();
 			}
 		}
 		/// <summary>
 		/// This step runs from version 19 to 20. It resets the default view layout, may create a
-		/// default Analysis pivot view, and adds the SelrerioAlertUsers table. It also reshapes
-		/// SelrerioAlerts and adds an alerts counter to mprogoals.
+		/// default Analysis pivot view, and adds the MproAlertUsers table. It also reshapes
+		/// MproAlerts and adds an alerts counter to mprogoals.
 		/// </summary>
 		void UpdateDatabaseV19()
 		{
 			try
 			{
-				SelrerioAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
+				MproAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
 				try
 				{
 					LockDatabase();
-					SelrerioAppEx.EnableDatabaseEvents = false;
+					MproAppEx.EnableDatabaseEvents = false;
 
 
 
@@ -792,22 +792,22 @@ namespace TelvoNia
 						{
 							// Any missing node or attribute, or a value that Convert.ToBoolean
 							// cannot parse, is caught and leaves syncMp7l false.
-							syncMp7l = Convert.ToBoolean(docdata.DocumentElement.SelectSingleNode("sync").SelectSingleNode(SelrerioGenericSyncType.selrerio7link.ToString()).Attributes["enable"].Value);
+							syncMp7l = Convert.ToBoolean(docdata.DocumentElement.SelectSingleNode("sync").SelectSingleNode(MproGenericSyncType.mpro7link.ToString()).Attributes["enable"].Value);
 						}
 						catch { }
 					}
 
-					// The default Analysis pivot view is created only when selrerio7link sync is
+					// The default Analysis pivot view is created only when mpro7link sync is
 					// not enabled. It is saved outside the transaction.
 					if (syncMp7l == false)
 					{
-						SelrerioView analysis = new SelrerioView(SelrerioAppEx);
+						MproView analysis = new MproView(MproAppEx);
 						analysis.Create();
 						analysis.Title = "Analysis";
 						analysis.Tag = "analysis";
-						analysis.ViewDataType = SelrerioDataType.Goal;
-						analysis.ParentViewType = SelrerioViewType.Pivot;
-						analysis.ViewType = SelrerioViewType.Pivot;
+						analysis.ViewDataType = MproDataType.Goal;
+						analysis.ParentViewType = MproViewType.Pivot;
+						analysis.ViewType = MproViewType.Pivot;
 
 						// The view gets a single "title" column; its four values are passed as
 						// given to CreateViewColumns.
@@ -825,20 +825,20 @@ namespace TelvoNia
 							string sql = "";
 							using (SqlCommand sqlc = new SqlCommand(sql, sqlcon, sqlt))
 							{
-								sql = "CREATE TABLE [dbo].[SelrerioAlertUsers]([guid] [uniqueidentifier] NOT NULL,[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,[deleted] [bit] NULL,[system] [bit] NULL,[xdata] [text] COLLATE Latin1_General_CI_AS NULL,[timestamp] [bigint] NULL,[alert] [uniqueidentifier] NULL,[goal] [uniqueidentifier] NULL,[who] [uniqueidentifier] NULL,[active] [bit] NULL,[fired] [datetime] NULL, CONSTRAINT [PK_SelrerioAlertUsers] PRIMARY KEY CLUSTERED ( [guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
+								sql = "CREATE TABLE [dbo].[MproAlertUsers]([guid] [uniqueidentifier] NOT NULL,[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,[deleted] [bit] NULL,[system] [bit] NULL,[xdata] [text] COLLATE Latin1_General_CI_AS NULL,[timestamp] [bigint] NULL,[alert] [uniqueidentifier] NULL,[goal] [uniqueidentifier] NULL,[who] [uniqueidentifier] NULL,[active] [bit] NULL,[fired] [datetime] NULL, CONSTRAINT [PK_MproAlertUsers] PRIMARY KEY CLUSTERED ( [guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
 								sqlc.ExecuteNonQuery();
 
 								// There are two nonclustered indexes, one on goal and one on who.
-								sql = "CREATE NONCLUSTERED INDEX [IX_SelrerioAlertUsers] ON [dbo].[SelrerioAlertUsers] (\t[goal] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]";
+								sql = "CREATE NONCLUSTERED INDEX [IX_MproAlertUsers] ON [dbo].[MproAlertUsers] (\t[goal] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
 								sqlc.ExecuteNonQuery();
 
-								sql = "CREATE NONCLUSTERED INDEX [IX_SelrerioAlertUsers_1] ON [dbo].[SelrerioAlertUsers] (\t[who] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]";
+								sql = "CREATE NONCLUSTERED INDEX [IX_MproAlertUsers_1] ON [dbo].[MproAlertUsers] (\t[who] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
@@ -860,13 +860,13 @@ namespace TelvoNia
 								// The records column is dropped in the same transaction that adds
 								// goal and bwav. Any data held in records is lost once this
 								// commits.
-								sql = "alter table SelrerioAlerts drop column records";
+								sql = "alter table MproAlerts drop column records";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
 								sqlc.ExecuteNonQuery();
 
-								sql = "alter table SelrerioAlerts add [goal] uniqueidentifier null,[bwav] image null";
+								sql = "alter table MproAlerts add [goal] uniqueidentifier null,[bwav] image null";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
@@ -888,31 +888,31 @@ namespace TelvoNia
 								sqlt.Rollback();
 							}
 							catch { }
-							SelrerioAppEx.ShowError(e);
+							MproAppEx.ShowError(e);
 						}
 					}
 				}
 				finally
 				{
 					UnlockDatabase();
-					SelrerioAppEx.EnableDatabaseEvents = true;
+					MproAppEx.EnableDatabaseEvents = true;
 				}
 
 			}
 			finally
 			{
-				SelrerioAppEx.HideGlobalProgress();
+				MproAppEx.HideGlobalProgress();
 			}
 		}
 		/// <summary>
-		/// This step runs from version 18 to 19 and creates the SelrerioAlerts and SelrerioEmails
+		/// This step runs from version 18 to 19 and creates the MproAlerts and MproEmails
 		/// tables. Unlike the later steps, it leaves database events enabled.
 		/// </summary>
 		void UpdateDatabaseV18()
 		{
 			try
 			{
-				SelrerioAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
+				MproAppEx.ShowGlobalProgress("Upgrading Database..", "Please Wait...");
 				try
 				{
 					LockDatabase();
@@ -923,15 +923,15 @@ namespace TelvoNia
 							string sql = "";
 							using (SqlCommand sqlc = new SqlCommand(sql, sqlcon, sqlt))
 							{
-								// SelrerioAlerts is created here with a records column, which the
+								// MproAlerts is created here with a records column, which the
 								// next step drops again.
-								sql = "CREATE TABLE [dbo].[SelrerioAlerts]([guid] [uniqueidentifier] NOT NULL,\t[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[deleted] [bit] NULL,\t[system] [bit] NOT NULL,[timestamp] [bigint] NULL,\t[creator] [uniqueidentifier] NULL,\t[xdata] [text] COLLATE Latin1_General_CI_AS NULL,\t[alertdatatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[active] [bit] NULL,\t[email] [bit] NULL,\t[desktop] [bit] NULL,\t[sms] [bit] NULL,\t[audio] [bit] NULL,\t[event] [bit] NULL,\t[fired] [datetime] NULL,\t[records] [text] COLLATE Latin1_General_CI_AS NULL,\t[users] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[who] [text] COLLATE Latin1_General_CI_AS NULL,\t[filter] [uniqueidentifier] NULL,\t[wav] [text] COLLATE Latin1_General_CI_AS NULL, CONSTRAINT [PK_SelrerioAlerts] PRIMARY KEY CLUSTERED (\t[guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
+								sql = "CREATE TABLE [dbo].[MproAlerts]([guid] [uniqueidentifier] NOT NULL,\t[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[deleted] [bit] NULL,\t[system] [bit] NOT NULL,[timestamp] [bigint] NULL,\t[creator] [uniqueidentifier] NULL,\t[xdata] [text] COLLATE Latin1_General_CI_AS NULL,\t[alertdatatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[active] [bit] NULL,\t[email] [bit] NULL,\t[desktop] [bit] NULL,\t[sms] [bit] NULL,\t[audio] [bit] NULL,\t[event] [bit] NULL,\t[fired] [datetime] NULL,\t[records] [text] COLLATE Latin1_General_CI_AS NULL,\t[users] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[who] [text] COLLATE Latin1_General_CI_AS NULL,\t[filter] [uniqueidentifier] NULL,\t[wav] [text] COLLATE Latin1_General_CI_AS NULL, CONSTRAINT [PK_MproAlerts] PRIMARY KEY CLUSTERED (\t[guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
 								sqlc.ExecuteNonQuery();
 
-								sql = "CREATE TABLE [dbo].[SelrerioEmails]([guid] [uniqueidentifier] NOT NULL,\t[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[deleted] [bit] NULL,\t[system] [bit] NULL,[timestamp] [bigint] NULL,\t[xdata] [text] COLLATE Latin1_General_CI_AS NULL,\t[bdata] [image] NULL,\t[records] [text] COLLATE Latin1_General_CI_AS NULL,\t[sent] [datetime] NULL,\t[subject] [text] COLLATE Latin1_General_CI_AS NULL,\t[to] [text] COLLATE Latin1_General_CI_AS NULL,[cc] [text] COLLATE Latin1_General_CI_AS NULL,\t[body] [text] COLLATE Latin1_General_CI_AS NULL,\t[documents] [text] COLLATE Latin1_General_CI_AS NULL, CONSTRAINT [PK_SelrerioEmails] PRIMARY KEY CLUSTERED (\t[guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
+								sql = "CREATE TABLE [dbo].[MproEmails]([guid] [uniqueidentifier] NOT NULL,\t[datatype] [varchar](50) COLLATE Latin1_General_CI_AS NULL,\t[deleted] [bit] NULL,\t[system] [bit] NULL,[timestamp] [bigint] NULL,\t[xdata] [text] COLLATE Latin1_General_CI_AS NULL,\t[bdata] [image] NULL,\t[records] [text] COLLATE Latin1_General_CI_AS NULL,\t[sent] [datetime] NULL,\t[subject] [text] COLLATE Latin1_General_CI_AS NULL,\t[to] [text] COLLATE Latin1_General_CI_AS NULL,[cc] [text] COLLATE Latin1_General_CI_AS NULL,\t[body] [text] COLLATE Latin1_General_CI_AS NULL,\t[documents] [text] COLLATE Latin1_General_CI_AS NULL, CONSTRAINT [PK_MproEmails] PRIMARY KEY CLUSTERED (\t[guid] ASC)WITH (PAD_INDEX  = OFF, STATISTICS_NORECOMPUTE  = OFF, IGNORE_DUP_KEY = OFF, ALLOW_ROW_LOCKS  = ON, ALLOW_PAGE_LOCKS  = ON) ON [PRIMARY]) ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
 								sqlc.CommandText = sql;
 								sqlc.CommandTimeout = 600;
 								sqlc.Parameters.Clear();
@@ -955,7 +955,7 @@ namespace TelvoNia
 								sqlt.Rollback();
 							}
 							catch { }
-							SelrerioAppEx.ShowError(e);
+							MproAppEx.ShowError(e);
 						}
 					}
 				}
@@ -966,7 +966,7 @@ namespace TelvoNia
 			}
 			finally
 			{
-				SelrerioAppEx.HideGlobalProgress();
+				MproAppEx.HideGlobalProgress();
 			}
 		}
 	}

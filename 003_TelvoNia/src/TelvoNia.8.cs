@@ -1155,12 +1155,12 @@ namespace TelvoNia
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bu += value;
+                onItemDeleted += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bu -= value;
+                onItemDeleted -= value;
             }
         }
 
@@ -1169,12 +1169,12 @@ namespace TelvoNia
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bv += value;
+                onItemUpdated += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bv -= value;
+                onItemUpdated -= value;
             }
         }
 
@@ -1183,12 +1183,12 @@ namespace TelvoNia
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bw += value;
+                onMpro7NetEvent += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bw -= value;
+                onMpro7NetEvent -= value;
             }
         }
 

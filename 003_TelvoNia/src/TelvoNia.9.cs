@@ -98,11 +98,11 @@ namespace TelvoNia
 			{
 				if ( sendSpecial )
 				{
-					bv(this,new MproItemEventArgs(MproDataType.Any,Guid.Empty,MproAuditEntryType.Update));
+					onItemUpdated(this,new MproItemEventArgs(MproDataType.Any,Guid.Empty,MproAuditEntryType.Update));
 				}
 				else
 				{
-					bv(this,new MproItemEventArgs(MproDataType.Goal,goal.Id,MproAuditEntryType.Update));
+					onItemUpdated(this,new MproItemEventArgs(MproDataType.Goal,goal.Id,MproAuditEntryType.Update));
 				}
 			}
 		}

@@ -1,7 +1,7 @@
 /*
  * Holds change and audit data for items and the time card item type. SelrerioRecordUpdate stamps
- * each change to an item with a process-wide sequence number. SelrerioUpdate reads one audit entry
- * from a database row or an XML element and sorts by audit id. SelrerioTimeCard maps the goal,
+ * each change to an item with a process-wide sequence number. MproUpdate reads one audit entry
+ * from a database row or an XML element and sorts by audit id. MproTimeCard maps the goal,
  * comment, date, creator, user and hours columns of its data row to typed properties, recording
  * each set value as a change before Update writes it through the application's database.
  */
@@ -18,16 +18,16 @@ namespace TelvoNia
 	public class SelrerioRecordUpdate
 	{
 		private Guid guid;
-		private SelrerioDataType dataType;
+		private MproDataType dataType;
 		/// <summary>
 		/// Shared by all instances: each constructor takes the current value and then increments
 		/// it, so the first update gets Seq 0, the second gets 1, and SeqSeed then reads 2.
 		/// </summary>
 		private static int seqSeed=0;
 		private int seq;
-		private SelrerioAuditEntryType type;
+		private MproAuditEntryType type;
 
-		public SelrerioRecordUpdate (SelrerioDataType d,Guid g,SelrerioAuditEntryType t)
+		public SelrerioRecordUpdate (MproDataType d,Guid g,MproAuditEntryType t)
 		{
 			seq=seqSeed++;
 			dataType=d;
@@ -40,7 +40,7 @@ namespace TelvoNia
 			get {return seq;}
 		}
 
-		public SelrerioDataType DataType
+		public MproDataType DataType
 		{
 			get {return dataType;}
 		}
@@ -50,7 +50,7 @@ namespace TelvoNia
 			get {return guid;}
 		}
 
-		public SelrerioAuditEntryType Type
+		public MproAuditEntryType Type
 		{
 			get {return type;}
 		}
@@ -61,12 +61,12 @@ namespace TelvoNia
 		}
 	}
 
-	public class SelrerioUpdate : IComparable
+	public class MproUpdate : IComparable
 	{
 		private long ticks;
 		private string column;
-		private SelrerioDataType dataType;
-		private SelrerioAuditEntryType entryType;
+		private MproDataType dataType;
+		private MproAuditEntryType entryType;
 		private string data;
 		private System.Guid recordId;
 		private System.Guid userId;
@@ -79,12 +79,12 @@ namespace TelvoNia
 		/// the enum members for datatype and type, Guid record and user ids, and an int id;
 		/// machineId stays empty.
 		/// </summary>
-		public SelrerioUpdate(DataRow dr,SelrerioUpdateSource src)
+		public MproUpdate(DataRow dr,SelrerioUpdateSource src)
 		{
 			ticks=(long)dr["ticks"];
 			column=(string)dr["col"];
-			dataType=(SelrerioDataType)Enum.Parse(typeof(SelrerioDataType),(string)dr["datatype"]);
-			entryType=(SelrerioAuditEntryType)Enum.Parse(typeof(SelrerioAuditEntryType),(string)dr["type"]);
+			dataType=(MproDataType)Enum.Parse(typeof(MproDataType),(string)dr["datatype"]);
+			entryType=(MproAuditEntryType)Enum.Parse(typeof(MproAuditEntryType),(string)dr["type"]);
 			data=(string)dr["data"];
 			recordId=(System.Guid)dr["recordid"];
 			userId=(System.Guid)dr["userid"];
@@ -96,15 +96,15 @@ namespace TelvoNia
 		/// Unlike the row form, col and machine are optional here and default to empty; the id
 		/// comes from the auditid attribute and the data from the element's text.
 		/// </summary>
-		public SelrerioUpdate(System.Xml.XmlNode xup,SelrerioUpdateSource src)
+		public MproUpdate(System.Xml.XmlNode xup,SelrerioUpdateSource src)
 		{
 			ticks=Convert.ToInt64(xup.Attributes["ticks"].Value);
 			if(xup.Attributes["col"]!=null)
 				column=xup.Attributes["col"].Value;
 			else
 				column="";
-			dataType=(SelrerioDataType)Enum.Parse(typeof(SelrerioDataType),xup.Attributes["datatype"].Value);
-			entryType=(SelrerioAuditEntryType)Enum.Parse(typeof(SelrerioAuditEntryType),xup.Attributes["type"].Value);
+			dataType=(MproDataType)Enum.Parse(typeof(MproDataType),xup.Attributes["datatype"].Value);
+			entryType=(MproAuditEntryType)Enum.Parse(typeof(MproAuditEntryType),xup.Attributes["type"].Value);
 			recordId=new Guid(xup.Attributes["recordid"].Value);
 			userId=new Guid(xup.Attributes["userid"].Value);
 			id=Convert.ToInt32(xup.Attributes["auditid"].Value);
@@ -134,12 +134,12 @@ namespace TelvoNia
 			get {return column;}
 		}
 
-		public SelrerioDataType DataType
+		public MproDataType DataType
 		{
 			get {return dataType;}
 		}
 
-		public SelrerioAuditEntryType EntryType
+		public MproAuditEntryType EntryType
 		{
 			get {return entryType;}
 		}
@@ -179,7 +179,7 @@ namespace TelvoNia
 			int x,y;
 
 			x=this.id;
-			y=(o as SelrerioUpdate).Id;
+			y=(o as MproUpdate).Id;
 
 			if(x>y)
 				return 1;
@@ -194,17 +194,17 @@ namespace TelvoNia
     /// <summary>
     /// Time card entry: hours a user logged against a goal.
     /// </summary>
-	public class SelrerioTimeCard : SelrerioItem
+	public class MproTimeCard : MproItem
 	{
-		public SelrerioTimeCard(SelrerioAppEx_ a)
+		public MproTimeCard(MproAppEx_ a)
 		{
-			this.dataType=SelrerioDataType.TimeCard;
-			this.SelrerioAppEx=a;
+			this.dataType=MproDataType.TimeCard;
+			this.MproAppEx=a;
 		}
 
 		public override void Create()
 		{
-			this.SelrerioAppEx.Database.InsertItem(this,Guid.Empty);
+			this.MproAppEx.Database.InsertItem(this,Guid.Empty);
 		}
 
 		/// <summary>
@@ -219,7 +219,7 @@ namespace TelvoNia
 			}
 			else
 			{
-				this.SelrerioAppEx.Database.InsertItem(this,guid);
+				this.MproAppEx.Database.InsertItem(this,guid);
 			}
 		}
 
@@ -316,7 +316,7 @@ namespace TelvoNia
 		{
 			try
 			{
-				this.SelrerioAppEx.Database.LoadItem(this,guid);
+				this.MproAppEx.Database.LoadItem(this,guid);
 				// Clearing changed after the load makes the item start with no recorded changes,
 				// so only later property sets are tracked.
 				this.changed.Clear();
@@ -329,7 +329,7 @@ namespace TelvoNia
 
 		public override void Update()
 		{
-			this.SelrerioAppEx.Database.UpdateTimeCard(this);
+			this.MproAppEx.Database.UpdateTimeCard(this);
 		}
 
 		public Guid Goal
@@ -378,13 +378,13 @@ namespace TelvoNia
 				// DBNull date the getter returns 1 Jan 1899.
 				if(dr==null)return new DateTime(1899,1,1);
 				else if(dr["date"]==System.DBNull.Value) return new DateTime(1899,1,1);
-				else return SelrerioAppEx_.ToLocalTime((DateTime)dr["date"]);
+				else return MproAppEx_.ToLocalTime((DateTime)dr["date"]);
 			}
 			set
 			{
 				if(dr!=null)
 				{
-					dr["date"]=SelrerioAppEx_.ToUniversalTime(value);
+					dr["date"]=MproAppEx_.ToUniversalTime(value);
 					AddChanged(FieldInfo.FieldDataType.Date,"date");
 				}
 			}
@@ -413,11 +413,11 @@ namespace TelvoNia
 		{
 			get
 			{
-				// Without a data row the creator reads as SelrerioAppEx.LoginUser; UserId below
+				// Without a data row the creator reads as MproAppEx.LoginUser; UserId below
 				// does the same.
 				if(dr==null)
 				{
-					return SelrerioAppEx.LoginUser;
+					return MproAppEx.LoginUser;
 				}
 				else
 					return (Guid)dr["creator"];
@@ -438,7 +438,7 @@ namespace TelvoNia
 			{
 				if(dr==null)
 				{
-					return SelrerioAppEx.LoginUser;
+					return MproAppEx.LoginUser;
 				}
 				else
 					return (Guid)dr["userid"];
