@@ -10,7 +10,6 @@
 using System;
 using System.Collections;
 using System.Data.SqlClient;
-using ChilkatDotNet2;
 
 namespace TelvoNia
 {

@@ -7,7 +7,6 @@
 using System;
 using System.Collections;
 using System.Data.SqlClient;
-using ChilkatDotNet2;
 
 namespace TelvoNia
 {

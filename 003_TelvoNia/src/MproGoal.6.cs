@@ -7,7 +7,6 @@
  * AddChanged. No property depends on another, and none needs to be called before another.
  */
 using System;
-using MProCS;
 using System.Data.Odbc;
 
 namespace TelvoNia

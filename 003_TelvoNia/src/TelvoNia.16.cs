@@ -16,12 +16,12 @@ namespace TelvoNia {
     using System.Windows.Forms;
     using System.Xml;
     using System.Xml.Serialization;
-    using TelvoNia.Mpro7Net;
+    using Mpro7Net;
     using Chilkat;
     using Microsoft.Win32;
 
     public partial class TelvoNia {
-        public void ResetSync(TelvoNia.MproGenericSyncType syncType, System.Guid user) {
+        public void ResetSync(MproGenericSyncType syncType, System.Guid user) {
             string sDatabaseXData;
             sDatabaseXData = this.GetDatabaseXData();
             // With no database XData only the marker reset is skipped; the per-record sync ids
@@ -58,15 +58,15 @@ namespace TelvoNia {
             }
             // These run even when the XData was empty or the user had no node, so per-record sync
             // state is always cleared.
-            this.ClearSyncIds(syncType, TelvoNia.MproDataType.Todo, user);
-            this.ClearSyncIds(syncType, TelvoNia.MproDataType.Event, user);
-            this.ClearSyncIds(syncType, TelvoNia.MproDataType.Goal, user);
+            this.ClearSyncIds(syncType, MproDataType.Todo, user);
+            this.ClearSyncIds(syncType, MproDataType.Event, user);
+            this.ClearSyncIds(syncType, MproDataType.Goal, user);
         }
         /// <summary>
         /// Removes one user's entry under the given sync type from the xsync XML of every record of
         /// one data type. On the local path all changes commit or roll back together.
         /// </summary>
-        public void ClearSyncIds(TelvoNia.MproGenericSyncType syncType, TelvoNia.MproDataType dataType, System.Guid user) {
+        public void ClearSyncIds(MproGenericSyncType syncType, MproDataType dataType, System.Guid user) {
             System.Data.SqlClient.SqlTransaction cmdTransaction;
             if (this.useMpro7Net) {
                 this.CallMpro7NetMethod("ClearSyncIds", new string[] {
@@ -844,7 +844,7 @@ namespace TelvoNia {
                 cmdText = "";
                 using (System.Data.SqlClient.SqlDataAdapter workAdapter = new System.Data.SqlClient.SqlDataAdapter(cmdText, this.sqlcon)) {
                     cmdText = "select guid,datatype";
-                    foreach (TelvoNia.MproFieldInfo fldInfo in fields) {
+                    foreach (MproFieldInfo fldInfo in fields) {
                         // Field names are put into the SQL text as they are, so they must be valid
                         // column names of the target table.
                         cmdText = (cmdText + ("," + fldInfo.Name));

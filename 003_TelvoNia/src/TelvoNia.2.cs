@@ -901,7 +901,7 @@ namespace TelvoNia
             }
         }
 
-        public string CreateViewColumns(object[] o)
+        public string CreateViewColumns(params object[] o)
         {
             StringWriter w = new StringWriter();
             XmlTextWriter writer = new XmlTextWriter(w);

@@ -5,8 +5,6 @@ using System.Data.SqlClient;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using TelvoNia.MproScripting;
-using TelvoNia.MproUtility;
 
 namespace TelvoNia
 {

@@ -1,0 +1,14 @@
+using System;
+
+namespace TelvoNia
+{
+    /// <summary>
+    /// How the words of a keyword search must match.
+    /// </summary>
+    public enum MproKeywordOption
+    {
+        Any,
+        All,
+        Exact
+    }
+}
