@@ -302,6 +302,10 @@ namespace HtmlSnap2
         [DispId(54)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void SetSnapUrlWorkingMode([In()] int nMode);
+        
+        public virtual extern event _IHtmlSnapEvents_OnStatusEventHandler OnStatus;
+        
+        public virtual extern event _IHtmlSnapEvents_OnProgressEventHandler OnProgress;
     }
     
     /// <summary>
