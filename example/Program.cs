@@ -9,6 +9,7 @@ namespace Example
 		{
 			switch (args.Length > 0 ? args[0] : "")
 			{
+				case "groupwise": return GroupWiseExample.Run();
 				default:
 					Console.WriteLine("usage: Example <library> [arguments]");
 					return 1;
