@@ -1,6 +1,7 @@
 -- Project database template Mpro7Template, schema version 22 (TelvoNia.version), as the upgrade steps
 -- V0..V21 leave it, without the analysis extensions. CreateDatabase and ClearDatabase restore it into a
--- new database, CreateSampleDatabase restores backup/sample.bak (a link to this file). SQL Server types;
+-- new database, CreateSampleDatabase restores backup/sample.bak (this file with the goal status Done
+-- choice that CreateDatabase adds). SQL Server types;
 -- batches are separated by GO lines.
 
 CREATE TABLE MproGoals (
