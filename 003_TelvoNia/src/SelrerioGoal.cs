@@ -4,6 +4,31 @@ namespace TelvoNia
 {
     public partial class MproGoal : MproItem
     {
+        /// <summary>
+        /// Inserts a goal row with this goal's values (the defaults while it has no row yet).
+        /// </summary>
+        public override void Create()
+        {
+            MproAppEx.Database.InsertItem(this, Guid.Empty);
+        }
+
+        /// <summary>
+        /// Inserts a goal row with the given guid, or loads it when that goal already exists.
+        /// </summary>
+        public override void Create(Guid guid)
+        {
+            if (!Exists(guid))
+                MproAppEx.Database.InsertItem(this, guid);
+            else
+                Load(guid);
+        }
+
+        public override void Load(Guid guid)
+        {
+            MproAppEx.Database.LoadItem(this, guid);
+            changed.Clear();
+        }
+
         public override void Update()
         {
             MproAppEx.Database.UpdateGoal(this);
