@@ -84,7 +84,7 @@ namespace TelvoNia
 		/// example DBNull) give an empty string. Any parse or decode failure returns what s held at
 		/// that moment, which is the raw stored string.
 		/// </summary>
-		private static string GetLongText(object o)
+		internal static string GetLongText(object o)
 		{
 			string s = "";
 			try
