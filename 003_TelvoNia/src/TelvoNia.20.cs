@@ -27,7 +27,7 @@ namespace TelvoNia
             }
             else
             {
-                string cmdText = "select data from MproConfig where type=@type and userid=@userid and groupid=@groupid";
+                string cmdText = "select xdata from MproConfig where type=@type and userid=@userid and groupid=@groupid";
                 using (SqlCommand command = new SqlCommand(cmdText, this.sqlcon))
                 {
                     command.CommandTimeout = 600;
@@ -58,7 +58,7 @@ namespace TelvoNia
             {
                 try
                 {
-                    string cmdText = "update MproConfig set data=@data where type=@type and userid=@userid and groupid=@groupid";
+                    string cmdText = "update MproConfig set xdata=@data where type=@type and userid=@userid and groupid=@groupid";
                     using (SqlCommand command = new SqlCommand(cmdText, this.sqlcon, transaction))
                     {
                         command.CommandTimeout = 600;
@@ -68,7 +68,7 @@ namespace TelvoNia
                         command.Parameters.AddWithValue("@groupid", groupid);
                         if (command.ExecuteNonQuery() == 0)
                         {
-                            command.CommandText = "insert into MproConfig (type,userid,groupid,data) values (@type,@userid,@groupid,@data)";
+                            command.CommandText = "insert into MproConfig (type,userid,groupid,xdata) values (@type,@userid,@groupid,@data)";
                             command.ExecuteNonQuery();
                         }
                     }
