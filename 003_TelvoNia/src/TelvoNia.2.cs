@@ -845,16 +845,18 @@ namespace TelvoNia
         /// <summary>
         /// Sets the goal's actual hours to the sum of hours on its non-deleted time cards. For
         /// example, cards of 1.5 and 2.25 give 3.75. The sum is 0 when there are no cards.
-        /// FastRollup then carries the change upward as a cumulative value.
+        /// FastRollup then carries the change upward as a cumulative value. Given a transaction, it
+        /// runs on it and leaves commit, rollback and errors to the caller.
         /// </summary>
-        private void RefreshGoalHours(Guid guid)
+        private void RefreshGoalHours(Guid guid, SqlTransaction tr = null)
         {
             if (guid != Guid.Empty)
             {
                 decimal num = 0M;
                 string cmdText = "select hours from MproTimeCards where deleted=0 and goal=@gui";
-                using (SqlTransaction transaction = this.sqlcon.BeginTransaction())
+                using (SqlTransaction own = (tr == null) ? this.sqlcon.BeginTransaction() : null)
                 {
+                    SqlTransaction transaction = own ?? tr;
                     try
                     {
                         using (SqlCommand command = new SqlCommand(cmdText, this.sqlcon, transaction))
@@ -884,10 +886,11 @@ namespace TelvoNia
                             int num2 = 0;
                             this.FastRollup(guid, fields, transaction, true, ref num2);
                         }
-                        transaction.Commit();
+                        if (own != null) transaction.Commit();
                     }
                     catch (Exception exception)
                     {
+                        if (own == null) throw;
                         try
                         {
                             transaction.Rollback();
