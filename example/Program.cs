@@ -11,6 +11,7 @@ namespace Example
 			{
 				case "htmlsnap": return HtmlSnapExample.Run(args);
 				case "groupwise": return GroupWiseExample.Run();
+				case "telvonia": return TelvoNiaExample.Run(args);
 				default:
 					Console.WriteLine("usage: Example <library> [arguments]");
 					return 1;
