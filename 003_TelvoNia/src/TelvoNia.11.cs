@@ -238,7 +238,7 @@ namespace TelvoNia
                 {
                     // The remote call returns the updated row, and loadedItems is pointed at it so
                     // cached lookups see the new parent.
-                    goal.Dr = GetMpro7NetDataSet("SetGoalParent", "guid", goal.Id.ToString(), "newParent", newParent.ToString(), "idx", idx.ToString()).Tables[0].Rows[0];
+                    goal.Dr = GetMpro7NetDataSet("SetGoalParent", "goal", goal.Id.ToString(), "newParent", newParent.ToString(), "idx", idx.ToString()).Tables[0].Rows[0];
                     loadedItems[goal.Id] = goal.Dr;
                 }
                 else

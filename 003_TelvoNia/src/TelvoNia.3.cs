@@ -85,7 +85,7 @@ namespace TelvoNia
             {
                 // The index positions 0 to 5 follow the order written by GetCacheGuids. A missing
                 // or non-guid element throws here.
-                string cacheGuids = (string)GetMpro7NetObject("LoadCacheGuids");
+                string cacheGuids = (string)GetMpro7NetObject("GetCacheGuids");
                 string[] guids = cacheGuids.Split(',');
                 nullStatus = new Guid(guids[0]);
                 nullRisk = new Guid(guids[1]);
