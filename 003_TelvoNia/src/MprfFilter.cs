@@ -245,10 +245,10 @@ namespace TelvoNia
 		}
 
 		/// <summary>
-		/// Each join goes before every criterion after the first. It is chosen by bit 8 of the
-		/// previous criterion's QCType. For example, A with QCType 8, then B with QCType 0, then C
-		/// gives "A AND B OR C". The last criterion's flag is never used, no parentheses are added,
-		/// and an empty list returns "".
+		/// Each join goes before every criterion after the first. It is chosen by bit 8 of that
+		/// criterion's QCType, as MatchesFilter joins it. For example, A, then B with QCType 8, then
+		/// C with QCType 16 gives "A AND B OR C". The first criterion's flag is never used, no
+		/// parentheses are added, and an empty list returns "".
 		/// </summary>
 		public string GetFilterText()
 		{
@@ -257,12 +257,6 @@ namespace TelvoNia
 			int count = 0;
 			foreach (MproFilterCriteria fc in Criterias)
 			{
-				if (++count > 1)
-				{
-					s += lastjoin;
-				}
-				
-				s += fc.CriteriaText;
 				if ((fc.QCType & 8) == 8)
 				{
 					lastjoin = " AND ";
@@ -271,6 +265,12 @@ namespace TelvoNia
 				{
 					lastjoin = " OR ";
 				}
+				if (++count > 1)
+				{
+					s += lastjoin;
+				}
+				
+				s += fc.CriteriaText;
 			}
 
 			return s;
