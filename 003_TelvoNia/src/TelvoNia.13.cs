@@ -428,8 +428,9 @@ namespace TelvoNia
 				sqlcmd.Parameters.AddWithValue("@srcid", audit.SourceId);
 				sqlcmd.Parameters.AddWithValue("@userid", audit.UserId);
 				sqlcmd.Parameters.AddWithValue("@col", audit.Column);
-				sqlcmd.Parameters.AddWithValue("@typ", audit.Type);
+				sqlcmd.Parameters.AddWithValue("@typ", audit.Type.ToString());
 				sqlcmd.Parameters.AddWithValue("@dat", audit.Data);
+				sqlcmd.Parameters.AddWithValue("@xdt", audit.Dr["xdata"]);
 				sqlcmd.Parameters.AddWithValue("@bdt", audit.BData);
 				sqlcmd.Parameters.AddWithValue("@id", audit.Id);
 				sqlcmd.ExecuteNonQuery();
