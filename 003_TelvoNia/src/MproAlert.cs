@@ -479,8 +479,8 @@ namespace TelvoNia
     }
 
     /// <summary>
-    /// A DBNull column reads as Guid.Empty. This setter writes the column directly, whereas SetVal
-    /// with goal goes through SetGoal instead.
+    /// A DBNull column reads as Guid.Empty. This setter moves the alert through SetGoal, as SetVal
+    /// with goal does, and then keeps the new goal in the row.
     /// </summary>
     public System.Guid Goal
 		{
@@ -495,8 +495,8 @@ namespace TelvoNia
 			{
         if( dr != null )
         {
+          SetGoal( value );
           dr["goal"] = value;
-          AddChanged( FieldInfo.FieldDataType.GUID, "goal" );
         }
 			}
 		}

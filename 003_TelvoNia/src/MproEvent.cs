@@ -478,11 +478,10 @@ namespace TelvoNia
             {
                 if (this.dr != null)
                 {
+                    // The move goes through SetGoal (row and both goals' counters) before the
+                    // row copy takes the new value.
+                    this.SetGoal(value);
                     dr["goal"] = value;
-                    // Every setter records its field in the change list, and Update sends only
-                    // those fields. A value written straight to dr without AddChanged would not be
-                    // saved.
-                    this.AddChanged(FieldInfo.FieldDataType.GUID, "goal");
                 }
             }
         }

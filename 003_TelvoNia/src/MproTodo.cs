@@ -486,11 +486,10 @@ namespace TelvoNia
                         // changed.
                         if (dr != null)
                         {
+                                // The move goes through SetGoal (row and both goals' counters)
+                                // before the row copy takes the new value.
+                                SetGoal(value);
                                 dr["goal"] = value;
-                                // Recording the field with its type is what makes Update include
-                                // it; a column written without AddChanged is not reported as
-                                // changed.
-                                AddChanged(FieldInfo.FieldDataType.GUID, "goal");
                         }
                 }
         }
