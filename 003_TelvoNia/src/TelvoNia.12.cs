@@ -87,8 +87,8 @@ namespace TelvoNia
                     cmd += GetWhoClause(user);
 
                     da.SelectCommand.CommandText = cmd;
-                    da.SelectCommand.Parameters.AddWithValue("@start", start);
-                    da.SelectCommand.Parameters.AddWithValue("@end", end);
+                    da.SelectCommand.Parameters.AddWithValue("@start", MproAppEx_.ToUniversalTime(start));
+                    da.SelectCommand.Parameters.AddWithValue("@end", MproAppEx_.ToUniversalTime(end));
 
                     da.SelectCommand.CommandTimeout = 600;
                     da.Fill(ds, "todo");
