@@ -684,14 +684,14 @@ namespace TelvoNia
                                 {
                                     DateTime time;
                                     DateTime time2;
-                                    time = (DateTime) row["start"];
-                                    // Keeps the hour and minute, drops the seconds, and moves the
-                                    // date to today. For example, 3 Mar 14:30:45 becomes today
+                                    time = MproAppEx_.ToLocalTime((DateTime) row["start"]);
+                                    // Keeps the local hour and minute, drops the seconds, and moves
+                                    // the date to today. For example, 3 Mar 14:30:45 becomes today
                                     // 14:30:00. Both start and due land on today, so an item that
                                     // ran overnight ends up with due before start.
-                                    time = new DateTime(universalTime.Year, universalTime.Month, universalTime.Day, time.Hour, time.Minute, 0);
-                                    time2 = (DateTime) row["due"];
-                                    time2 = new DateTime(universalTime.Year, universalTime.Month, universalTime.Day, time2.Hour, time2.Minute, 0);
+                                    time = MproAppEx_.ToUniversalTime(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, time.Hour, time.Minute, 0));
+                                    time2 = MproAppEx_.ToLocalTime((DateTime) row["due"]);
+                                    time2 = MproAppEx_.ToUniversalTime(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, time2.Hour, time2.Minute, 0));
                                     cmdText = "update mproCalendarItems set start=@start,due=@due,timestamp=@ticks where guid=@gui";
                                     using (SqlCommand command = new SqlCommand(cmdText, this.sqlcon, transaction))
                                     {
