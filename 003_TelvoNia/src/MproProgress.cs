@@ -194,10 +194,11 @@ namespace TelvoNia
 
 		private void SetGoal(Guid guid)
 		{
-			// The link is moved from the goal currently in the row to the new one; the row's own
-			// goal column is not written here, so Goal still returns the old value after this
-			// call.
+			// The link is moved from the goal currently in the row to the new one (row and both
+			// goals' counters); the row copy then takes the new value, so a later Update rolls
+			// the entry into its new goal.
 			MproAppEx.Database.SetGoal(this.Id,MproDataType.Progress,this.Goal,guid);
+			if (dr!=null) dr["goal"]=guid;
 		}
 
 		public override FieldInfo GetFieldInfo(string name)
