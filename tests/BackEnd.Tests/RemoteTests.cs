@@ -282,16 +282,18 @@ namespace BackEnd.Tests
 		}
 
 		[Fact]
-		public void UpdateProgressExSetsTheValuesThroughTheProgressItem()
+		public void UpdateProgressExSetsTheValuesThroughTheProgressItemAndRollsThemIntoItsGoal()
 		{
 			using (TelvoNiaSession s = new TelvoNiaSession())
 			{
 				MproGoal goal = RemoteTests.Make<MproGoal>(s.App, g => g.Title = "G");
-				MproProgress prog = RemoteTests.Make<MproProgress>(s.App, p => p.Goal = goal.Id);
-				RemoteService.Server(s).UpdateProgressEx(new ArrayList { 50m }, new ArrayList { Field(FieldInfo.FieldDataType.Decimal, "usernum5") }, prog.Id);
-				MproProgress stored = new MproProgress(s.App);
-				stored.Load(prog.Id);
-				Assert.Equal(50m, stored.UserNum5);
+				MproProgress prog = RemoteTests.Make<MproProgress>(s.App, p => p.Comment = "First");
+				RemoteService.Server(s).UpdateProgressEx(new ArrayList { goal.Id, 50m },
+					new ArrayList { Field(FieldInfo.FieldDataType.GUID, "goal"), Field(FieldInfo.FieldDataType.Decimal, "usernum5") }, prog.Id);
+				prog.Load(prog.Id);
+				goal.Load(goal.Id);
+				Assert.Equal(new object[] { goal.Id, 50m }, new object[] { prog.Goal, prog.UserNum5 });
+				Assert.Equal(new object[] { 1, 50m }, new object[] { goal.Progs, goal.PercentComplete });
 				Assert.Empty(s.Errors);
 			}
 		}
