@@ -4,7 +4,7 @@
 // Settings (arguments key=value): port (default 8731), connection (the SQL Server stand-in's connection string,
 // "server=<folder>;database=<db>;Integrated Security=SSPI;"), minbuild (the oldest client build let in, default 0).
 // Operator lines on standard input: "message <caption>|<text>" and "shutdown <caption>|<text>" are sent to every
-// session at its next poll; "quit" stops the service.
+// session at its next poll; "quit" or the end of the input stops the service.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -44,8 +44,7 @@ namespace Mpro7Net
 				{
 					host.Operator(line);
 				}
-				if (line != null)
-					listener.Stop();
+				listener.Stop();
 			});
 			console.IsBackground = true;
 			console.Start();
@@ -65,7 +64,14 @@ namespace Mpro7Net
 				{
 					break;
 				}
-				SoapEndpoint.Answer(ctx, host);
+				try
+				{
+					SoapEndpoint.Answer(ctx, host);
+				}
+				catch (Exception ex)
+				{
+					Console.Error.WriteLine(ex.Message);
+				}
 			}
 			host.Close();
 			return 0;

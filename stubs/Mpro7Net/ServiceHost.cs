@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
@@ -189,25 +190,30 @@ namespace Mpro7Net
 			List<string> names = new List<string>();
 			names.Add(name + "Ex");
 			names.Add(name);
-			if (name.EndsWith("Ex"))
-				names.Add(name.Substring(0, name.Length - 2));
+			// a service method can't be overloaded: the service names an overload with a suffix ("GetTodosTop", "GetWhoInitials1")
+			foreach (string suffix in new string[] { "Ex", "Top", "1" })
+			{
+				if (name.EndsWith(suffix))
+					names.Add(name.Substring(0, name.Length - suffix.Length));
+			}
 			foreach (string n in names)
 			{
 				foreach (MethodInfo m in typeof(Library).GetMethods(BindingFlags.Public | BindingFlags.Instance))
 				{
-					ParameterInfo[] ps = m.GetParameters();
+					// by name, a transaction argument is left out: none crosses a call, it is passed as null
+					ParameterInfo[] ps = m.GetParameters().Where(p => named == null || p.ParameterType.Name != "SqlTransaction").ToArray();
 					if (m.Name != n || ps.Length != (named != null ? named.Count : given.Length))
 						continue;
-					object[] values = new object[ps.Length];
+					object[] values = new object[m.GetParameters().Length];
 					bool ok = true;
 					for (int i = 0; i < ps.Length && ok; i++)
 					{
 						object v = null;
 						if (named == null)
 							v = given[i];
-						else if (!named.TryGetValue(ps[i].Name, out v))
-							ok = false;
-						ok = ok && TryConvert(v, ps[i].ParameterType, out values[i]);
+						else
+							ok = named.TryGetValue(ps[i].Name, out v);
+						ok = ok && TryConvert(v, ps[i].ParameterType, out values[ps[i].Position]);
 					}
 					if (ok)
 						return m.Invoke(db, values);
