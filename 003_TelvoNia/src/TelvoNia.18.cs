@@ -1064,7 +1064,7 @@ namespace TelvoNia
 		{
 			if (useMpro7Net==true)
 			{
-				CallMpro7NetMethod("DeleteRecord",new string[]{"dataType",dtype.ToString(),"guid",guid.ToString()});
+				CallMpro7NetMethod("DeleteRecord",new string[]{"dtype",dtype.ToString(),"guid",guid.ToString()});
 				return;
 			}
 

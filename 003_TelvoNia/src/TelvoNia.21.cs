@@ -788,7 +788,7 @@ namespace TelvoNia
 		/// update, oldest first, with its date and its value as "results". Field 0 takes the
 		/// update's Results (usernum4), fields 1 to 10 its UserResults1 to UserResults10.
 		/// </summary>
-		private DataSet GetResults(Guid goal, int days, int field)
+		public DataSet GetResults(Guid goal, int days, int field)
 		{
 			if (useMpro7Net)
 			{

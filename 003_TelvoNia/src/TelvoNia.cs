@@ -965,7 +965,7 @@ namespace TelvoNia
             DataSet ds = null;
             if (useMpro7Net)
             {
-                ds = GetMpro7NetDataSet("GetGoalTimeCards", "guid", goal.ToString());
+                ds = GetMpro7NetDataSet("GetGoalTimeCards", "goal", goal.ToString());
             }
             else
             {
