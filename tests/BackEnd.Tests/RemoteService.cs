@@ -11,7 +11,7 @@ namespace BackEnd.Tests
 {
 	// A database made through the library in SQL mode (Sql), served by the web service's stand-in (stubs/Mpro7Net, started
 	// under mono on a free port of 127.0.0.1, stopped in Dispose), and clients started as the caller starts the remote
-	// mode: a prefs folder with Mpro7Smart.XML enabling the service at that URL, new TelvoNia(true, prefs), events
+	// mode: a prefs folder with the stand-in's Mpro7Smart.XML enabling the service at that URL, new TelvoNia(true, prefs), events
 	// subscribed, MproAppEx.Database set.
 	public class RemoteService : IDisposable
 	{
@@ -111,8 +111,11 @@ namespace BackEnd.Tests
 		public RemoteClient(string url)
 		{
 			Directory.CreateDirectory(Folder);
-			File.WriteAllText(Path.Combine(Folder, "Mpro7Smart.XML"),
-				"<mpro7smart><mpro7net enable=\"true\"><connection url=\"" + url + "\"/></mpro7net></mpro7smart>");
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
+				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			string smart = File.ReadAllText(Path.Combine(dir, "stubs", "Mpro7Net", "Mpro7Smart.XML"));
+			File.WriteAllText(Path.Combine(Folder, "Mpro7Smart.XML"), smart.Replace("http://127.0.0.1:8731/", url));
 			Db = new TelvoNia.TelvoNia(true, Folder);
 			App = Db.MproAppEx;
 			Subscribe(Db, Errors);
