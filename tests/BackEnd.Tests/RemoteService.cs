@@ -17,7 +17,7 @@ namespace BackEnd.Tests
 	{
 		public readonly TelvoNiaSession Sql = new TelvoNiaSession();
 		public readonly string Url;
-		public readonly List<string> ServiceLog = new List<string>();
+		readonly List<string> lines = new List<string>();
 		readonly Process service;
 		readonly List<RemoteClient> clients = new List<RemoteClient>();
 
@@ -41,7 +41,7 @@ namespace BackEnd.Tests
 			ManualResetEvent listening = new ManualResetEvent(false);
 			DataReceivedEventHandler log = (o, e) =>
 			{
-				lock (ServiceLog) { if (e.Data != null) ServiceLog.Add(e.Data); }
+				lock (lines) { if (e.Data != null) lines.Add(e.Data); }
 				if (e.Data != null && e.Data.StartsWith("listening")) listening.Set();
 			};
 			service.OutputDataReceived += log;
@@ -66,6 +66,12 @@ namespace BackEnd.Tests
 			RemoteClient.Subscribe(db, s.Errors);
 			db.OpenDatabase(Connection(s));
 			return db;
+		}
+
+		// What the stand-in wrote so far (its output and error lines).
+		public string[] ServiceLog
+		{
+			get { lock (lines) return lines.ToArray(); }
 		}
 
 		// An operator line of the stand-in ("message <caption>|<text>", "shutdown <caption>|<text>").

@@ -92,7 +92,7 @@ namespace BackEnd.Tests
 				a.Db.PutConfig("layout", "*", "*", "<layout/>");
 				b.Db.PollMpro7Net();
 				Assert.Equal(new[] { false, true }, b.SyncNotifications);
-				Assert.Empty(a.SyncNotifications.Where(s => !s));
+				Assert.Empty(a.SyncNotifications);
 				Assert.Empty(a.Errors.Concat(b.Errors));
 			}
 		}
