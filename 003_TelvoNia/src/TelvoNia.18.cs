@@ -1235,18 +1235,6 @@ namespace TelvoNia
 									cmd.Parameters.AddWithValue("@ticks",DateTime.UtcNow.Ticks);
 									cmd.Parameters.AddWithValue("@gui",parentGoal);
 									cmd.ExecuteNonQuery();
-
-									//force iteration of rollup fields after parent goal removal to capture sub-goal missing values
-									int ifault=0;
-									FastRollup(parentGoal,MproGoal.GetRollupFields(),tr,true,ref ifault);
-									
-									ArrayList db=new ArrayList();
-									db.Add(new FieldInfo(FieldInfo.FieldDataType.GUID,"status"));
-									db.Add(new FieldInfo(FieldInfo.FieldDataType.GUID,"risk"));
-									FastIndexUpdate(parentGoal,db,tr);
-									
-									FastVisibilityUpdate(parentGoal,tr);
-
 								}
 
 								//move sub-goals to next i/o parent
@@ -1272,6 +1260,21 @@ namespace TelvoNia
 									cmd.Parameters.AddWithValue("@ticks",DateTime.UtcNow.Ticks);
 									cmd.Parameters.AddWithValue("@p",parentGoal);
 									cmd.ExecuteNonQuery();
+								}
+
+								// the parent rolls up and takes the visibility of its moved sub-goals too
+								if (parentGoal!=Guid.Empty)
+								{
+									//force iteration of rollup fields after parent goal removal to capture sub-goal missing values
+									int ifault=0;
+									FastRollup(parentGoal,MproGoal.GetRollupFields(),tr,true,ref ifault);
+									
+									ArrayList db=new ArrayList();
+									db.Add(new FieldInfo(FieldInfo.FieldDataType.GUID,"status"));
+									db.Add(new FieldInfo(FieldInfo.FieldDataType.GUID,"risk"));
+									FastIndexUpdate(parentGoal,db,tr);
+									
+									FastVisibilityUpdate(parentGoal,tr);
 								}
 								break;
 
