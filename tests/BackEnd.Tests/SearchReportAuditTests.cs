@@ -172,7 +172,7 @@ namespace BackEnd.Tests
 				Assert.Equal(alpha.Id.ToString(), xml.DocumentElement.GetAttribute("guid"));
 				Assert.Equal("1.0", xml.DocumentElement.GetAttribute("version"));
 				Assert.Equal("Alpha", xml.SelectSingleNode("item/column[@name='title' and @type='String']").InnerText);
-				Assert.Equal("20240301093000", xml.SelectSingleNode("item/column[@name='due' and @type='Date']").InnerText);
+				Assert.Equal(new DateTime(2024, 3, 1, 9, 30, 0).ToUniversalTime().ToString("yyyyMMddHHmmss"), xml.SelectSingleNode("item/column[@name='due' and @type='Date']").InnerText);
 
 				DataSet data = s.Db.GetDataset(MproDataType.Todo, new ArrayList { new MproFieldInfo("title", "Title") }, new ArrayList { alpha.Id, beta.Id });
 				Assert.Equal(new[] { "Alpha", "Beta" }, data.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["title"]).OrderBy(t => t).ToArray());

@@ -49,7 +49,7 @@ namespace BackEnd.Tests
 
 				Assert.Equal(call.Id, s.Db.GuidFromSyncId(MproGenericSyncType.groupwise, MproDataType.Todo, user, "GW123"));
 				Assert.Equal(mail.Id, s.Db.GuidFromSyncId(MproGenericSyncType.groupwise, MproDataType.Todo, user, "GW124"));
-				Assert.Equal(mail.Id, s.Db.GuidFromData(MproDataType.Todo, "Mail offer", DateTime.MinValue, mail.Due));
+				Assert.Equal(mail.Id, s.Db.GuidFromData(MproDataType.Todo, "Mail offer", DateTime.MinValue, MproAppEx_.ToUniversalTime(mail.Due)));
 				Assert.Equal(Guids(call, mail), Guids(s.Db.GetAllGuids(MproDataType.Todo, user)));
 				Assert.Equal(Guids(call, mail), Guids(s.Db.GetNewRecordsSince(MproDataType.Todo, start)));
 
