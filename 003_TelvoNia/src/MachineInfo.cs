@@ -22,19 +22,7 @@ namespace TelvoNia
 
         public string GetCPUId()
         {
-            try
-            {
-                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select ProcessorId from Win32_Processor"))
-                {
-                    foreach (ManagementObject mo in searcher.Get())
-                    {
-                        if (mo["ProcessorId"] != null)
-                            return mo["ProcessorId"].ToString();
-                    }
-                }
-            }
-            catch { }
-            return "";
+            return ReadWmi("Win32_Processor.DeviceID=\"CPU0\"", "ProcessorId");
         }
 
         /// <summary>
