@@ -144,7 +144,7 @@ namespace TelvoNia
             if (this.useMpro7Net)
             {
                 string method = "GetDocumentVersions";
-                string[] parameters = new string[] { "guid", docid.ToString() };
+                string[] parameters = new string[] { "docid", docid.ToString() };
                 set = this.GetMpro7NetDataSet(method, parameters);
             }
             else
@@ -187,7 +187,7 @@ namespace TelvoNia
             if (this.useMpro7Net)
             {
                 string method = "GetUserTimeCards";
-                string[] parameters = new string[] { "guid", user.ToString() };
+                string[] parameters = new string[] { "user", user.ToString() };
                 set = this.GetMpro7NetDataSet(method, parameters);
             }
             else

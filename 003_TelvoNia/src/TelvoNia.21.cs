@@ -772,10 +772,6 @@ namespace TelvoNia
 		private Guid GetMostRecentProgressUpdate(Guid goal)
 		{
 			Guid ret = Guid.Empty;
-			if (useMpro7Net)
-			{
-				return (Guid)GetMpro7NetObject("GetMostRecentProgressUpdate", "goal", goal.ToString());
-			}
 			using (SqlCommand cmd = new SqlCommand("select top 1 guid from MproProgress where deleted=0 and goal=@goal order by date desc", sqlcon))
 			{
 				cmd.Parameters.AddWithValue("@goal", goal);

@@ -345,7 +345,7 @@ namespace TelvoNia
                         i = 0;
                         foreach (FieldInfo fi in changed)
                         {
-                            MproAudit ma = new MproAudit(dataType, guid, MproAppEx.ActiveUser, fi.FieldName, MproAuditEntryType.Update, DataToString(fi, dr[i]), trans, this);
+                            MproAudit ma = new MproAudit(dataType, guid, MproAppEx.LoginUser, fi.FieldName, MproAuditEntryType.Update, DataToString(fi, dr[i]), trans, this);
                             i++;
                         }
                     }

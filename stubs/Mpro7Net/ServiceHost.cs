@@ -7,6 +7,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -16,6 +17,7 @@ using System.Text;
 using System.Xml;
 using Chilkat;
 using TelvoNia;
+using FieldInfo = TelvoNia.FieldInfo;
 using Library = TelvoNia.TelvoNia;
 
 namespace Mpro7Net
@@ -118,6 +120,15 @@ namespace Mpro7Net
 						if (a.Name != "name")
 							named[a.Name] = a.Value;
 					}
+					// a FieldInfo is sent as its FieldType, FieldName and RollType
+					if (named.ContainsKey("FieldName"))
+					{
+						named["fi"] = new FieldInfo((FieldInfo.FieldDataType)Enum.Parse(typeof(FieldInfo.FieldDataType), (string)named["FieldType"]),
+							(string)named["FieldName"], (FieldInfo.FieldRollType)Enum.Parse(typeof(FieldInfo.FieldRollType), (string)named["RollType"]));
+						named.Remove("FieldType");
+						named.Remove("FieldName");
+						named.Remove("RollType");
+					}
 				}
 
 				long ticks = db.GetLastAuditTicks();
@@ -125,7 +136,7 @@ namespace Mpro7Net
 				object result = null;
 				try
 				{
-					if (!SetSessionValue(s, name, generic ? new List<object>(named.Values).ToArray() : given))
+					if (!SetSessionValue(s, name, generic ? new List<object>(named.Values).ToArray() : given) && !Serve(name, given, named, ref result))
 						result = Invoke(name, given, named);
 				}
 				catch (Exception ex)
@@ -183,6 +194,77 @@ namespace Mpro7Net
 			s.Values[p] = v;
 			p.SetValue(app, v, null);
 			return true;
+		}
+
+		// The calls that no library member of the same name and arguments serves: the session's bridge goals, the goals the
+		// last ToLevel caching expanded, and the calls whose arguments the member takes in another form.
+		bool Serve(string name, object[] given, Dictionary<string, object> named, ref object result)
+		{
+			switch (name)
+			{
+				case "GetBridgeGoalsEx":
+					result = app.BridgeGoals;
+					return true;
+				case "ClearBridgeGoalsEx":
+					app.ClearBridgeGoals();
+					return true;
+				case "GetExpandedGoals":
+					result = db.ExpandedGoals;
+					return true;
+				case "GetRecordList":
+					// GetTodoList, GetEventList or GetProgressUpdateList by the data type sent
+					result = Invoke("Get" + ((string)given[0] == "Progress" ? "ProgressUpdate" : given[0]) + "List", given.Skip(1).ToArray(), null);
+					return true;
+				case "RefreshRollups":
+					int percent = 0;
+					db.RefreshRollups(new ArrayList { named["fi"] }, ref percent);
+					return true;
+				case "CreateAnalysisExtensionsV3":
+					db.CreateAnalysisExtensionsV3(false);
+					return true;
+			}
+			if (!name.StartsWith("CacheSubGoals"))
+				return false;
+			result = CacheSubGoals(name, given);
+			return true;
+		}
+
+		// CacheSubGoals(Ex) and CacheSubGoalsToLevel(Ex): (parents, hideDone, viewFilter, activeFilter, leadPerson, [slvl,]
+		// strategicGoal[, fields]) cached for every parent as the library's local mode caches them (the forms without fields
+		// through the overloads without fields) and answered as one data set; the ToLevel forms fill ExpandedGoals.
+		DataSet CacheSubGoals(string name, object[] a)
+		{
+			bool toLevel = name.StartsWith("CacheSubGoalsToLevel");
+			string fields = name.EndsWith("Ex") ? (string)a[a.Length - 1] : null;
+			object parents;
+			TryConvert(a[0], typeof(ArrayList), out parents);
+			bool hideDone = (bool)a[1];
+			MproFilter view = (Guid)a[2] == Guid.Empty ? null : (MproFilter)Item(typeof(MproFilter), a[2].ToString());
+			MproFilter active = (Guid)a[3] == Guid.Empty ? null : (MproFilter)Item(typeof(MproFilter), a[3].ToString());
+			Guid lead = (Guid)a[4], strategic = (Guid)a[toLevel ? 6 : 5];
+			int lvl;
+			if (!toLevel || !int.TryParse((string)a[5], out lvl))
+				lvl = 999;
+			DataSet ds = new DataSet();
+			if (toLevel)
+				db.ExpandedGoals.Clear();
+			foreach (Guid g in (ArrayList)parents)
+			{
+				int clv = lvl;
+				if (!toLevel && fields == null)
+					db.GetFilteredSubGoalsEx(ref ds, g, hideDone, view, active, lead, strategic);
+				else if (!toLevel)
+					db.GetFilteredSubGoalsEx(ref ds, g, hideDone, view, active, lead, strategic, fields);
+				else
+				{
+					db.ExpandedGoals.Add(g);
+					if (fields == null)
+						db.GetFilteredSubGoalsToLevel(ref ds, g, hideDone, view, active, lead, ref clv, strategic);
+					else
+						db.GetFilteredSubGoalsToLevelEx(ref ds, g, hideDone, view, active, lead, ref clv, strategic, fields);
+				}
+			}
+			return ds;
 		}
 
 		object Invoke(string name, object[] given, Dictionary<string, object> named)

@@ -177,6 +177,9 @@ namespace BackEnd.Tests
 				foreach (string title in new[] { "Budget 2024", "Hiring" })
 					Make<MproGoal>(c.App, g => g.Title = title);
 				MproTodo todo = Make<MproTodo>(c.App, t => t.Title = "Call X");
+				Guid login = Guid.NewGuid();
+				c.App.LoginUser = login;
+				c.App.ActiveUser = Guid.NewGuid();
 				todo.Title = "Call Y";
 				todo.Update();
 
@@ -188,8 +191,53 @@ namespace BackEnd.Tests
 				Assert.Equal(Guids(search(r.Sql.Db)), Guids(search(c.Db)));
 				DataSet audit = c.Db.GetFieldAudit(MproDataType.Todo, todo.Id, "title");
 				Assert.Equal(new[] { "Call Y", "Call X" }, audit.Tables[0].Rows.Cast<DataRow>().Select(row => (string)row["data"]));
+				Assert.Equal(login, audit.Tables[0].Rows[0]["userid"]);
 				Func<TelvoNia.TelvoNia, int[]> ids = db => db.GetItemAudit(todo.Id).Tables[0].Rows.Cast<DataRow>().Select(row => (int)row["id"]).ToArray();
 				Assert.Equal(ids(r.Sql.Db), ids(c.Db));
+				Assert.Empty(c.Errors);
+			}
+		}
+
+		[Fact]
+		public void AGoalTreeCachedToTwoLevelsRemotelyGivesTheSqlModesSubGoalsAndExpandedGoals()
+		{
+			using (RemoteService r = new RemoteService())
+			{
+				RemoteClient c = Open(r);
+				Func<string, Guid, MproGoal> make = (title, parent) =>
+				{
+					MproGoal goal = Make<MproGoal>(c.App, g => g.Title = title);
+					if (parent != Guid.Empty)
+						goal.Demote(parent);
+					return goal;
+				};
+				MproGoal p = make("P", Guid.Empty), a = make("A", p.Id), b = make("B", p.Id), a1 = make("A1", a.Id);
+				foreach (TelvoNia.TelvoNia db in new[] { c.Db, r.Sql.Db })
+				{
+					db.MproAppEx.ActiveUser = db.SystemAllUser;
+					db.MproAppEx.ActiveGroup = db.SystemAllGroup;
+					ArrayList parents = new ArrayList { p.Id };
+					db.CacheSubGoalsToLevelEx(ref parents, false, null, null, Guid.Empty, "2", true, Guid.Empty, "guid,parent,idx,subs,title");
+					Assert.Equal(new[] { a.Id, b.Id }.OrderBy(g => g), Guids(db.GetCachedSubGoals(p.Id)));
+					Assert.Equal(new[] { a1.Id }, Guids(db.GetCachedSubGoals(a.Id)));
+					Assert.Equal(new[] { p.Id, a.Id }, parents.Cast<Guid>());
+				}
+				Assert.Empty(c.Errors);
+			}
+		}
+
+		[Fact]
+		public void ARecipientListReadRemotelyKeepsTheUsersToDosAsInSqlMode()
+		{
+			using (RemoteService r = new RemoteService())
+			{
+				RemoteClient c = Open(r);
+				Guid ann = Guid.NewGuid();
+				MproTodo mine = Make<MproTodo>(c.App, t => { t.Title = "Mine"; t.Who = ann.ToString(); });
+				MproTodo other = Make<MproTodo>(c.App, t => { t.Title = "Other"; t.Who = Guid.NewGuid().ToString(); });
+				ArrayList ids = new ArrayList { mine.Id, other.Id };
+				Assert.Equal(new[] { mine.Id }, Guids(c.Db.GetTodoList(ann, ids, false)));
+				Assert.Equal(Guids(r.Sql.Db.GetTodoList(ann, ids, false)), Guids(c.Db.GetTodoList(ann, ids, false)));
 				Assert.Empty(c.Errors);
 			}
 		}
