@@ -184,8 +184,8 @@ namespace TelvoNia
 		/// <summary>
 		/// Splits Criteria on commas, trims each piece, skips empty ones and loads each Guid. Only
 		/// criteria whose Dr is non-null after Load are kept, so ids with no row are dropped. Any
-		/// exception, such as a FormatException from a malformed Guid, is swallowed, and crits
-		/// keeps whatever was added before the failure.
+		/// exception, such as a FormatException from a malformed Guid, empties crits and is
+		/// passed on to the caller.
 		/// </summary>
 		public void LoadCriteria()
 		{
@@ -212,6 +212,8 @@ namespace TelvoNia
 			}
 			catch
 			{
+				crits.Clear();
+				throw;
 			}
 		}
 
@@ -483,6 +485,8 @@ namespace TelvoNia
 			}
 			catch
 			{
+				crits.Clear();
+				throw;
 			}
 		}
 
