@@ -57,6 +57,7 @@ namespace TelvoNia
         }
         catch
         {
+          filter = null;
         }
       }
     }
