@@ -813,8 +813,8 @@ namespace TelvoNia
                     this.AddChanged(FieldInfo.FieldDataType.Date, "start");
 
                     // Moving the start moves the due date with it and keeps the existing length.
-                    // The stored duration is left as it is, so start, due and duration stay
-                    // consistent.
+                    // The stored duration is kept, or filled with the default length when it is
+                    // zero, so start, due and duration stay consistent.
                     TimeSpan duration = new TimeSpan();
                     try
                     {
@@ -833,6 +833,8 @@ namespace TelvoNia
                     if(duration.TotalMinutes == 0)
                     {
                         duration = new TimeSpan(0, 15, 0);
+                        dr["duration"] = duration.Ticks;
+                        this.AddChanged(FieldInfo.FieldDataType.Long, "duration");
                     }
                     // Both sides are in universal time here, because dr["start"] was just
                     // converted above. The due column therefore stays in the same time base as
