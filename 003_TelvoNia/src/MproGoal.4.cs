@@ -173,16 +173,16 @@ namespace TelvoNia
                 if (dr != null)
                 {
                     // When manual is turned off on a parent, the cumulative rollup from the
-                    // sub-goals is used. In every other case, including turning it on, HoursActual
-                    // is reloaded from the goal's booked hours. Either way inRollup keeps the flag
-                    // from being set by that write.
+                    // sub-goals is used. When it is turned off in any other case, HoursActual is
+                    // reloaded from the goal's booked hours. Turning it on keeps the value. Either
+                    // way inRollup keeps the flag from being set by that write.
                     if (!value && Subs > 0 && MproAppEx.EnableRollup)
                     {
                         inRollup = true;
                         HoursActual = (decimal)MproAppEx.Database.GetRollupValue(Id, new FieldInfo(FieldInfo.FieldDataType.Decimal, "hoursactual", FieldInfo.FieldRollType.Cumulative));
                         inRollup = false;
                     }
-                    else
+                    else if (!value)
                     {
                         inRollup = true;
                         HoursActual = MproAppEx.Database.GetGoalHours(Id, null);
