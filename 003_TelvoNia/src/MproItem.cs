@@ -337,7 +337,7 @@ namespace TelvoNia
 						if (days > 1) s += "s";
 					}
 					// hours
-					int hours = Convert.ToInt32(ts.TotalHours - (days * 8));
+					int hours = Convert.ToInt32(Math.Floor(ts.TotalHours - (days * 8)));
 					if (hours > 0)
 					{
 						if (days > 0) s += " ";
