@@ -109,8 +109,8 @@ namespace TelvoNia
 				case "category":
 					Category=(Guid)val;
 					break;
-				// Marking a progress entry done also forces PercentComplete to 100 through the
-				// setter below, which writes usernum5 and records it as changed.
+				// Marking a progress entry done also raises PercentComplete to 100 when it is below
+				// that, through the setter below, which writes usernum5 and records it as changed.
 				case "status":
 					Status=(Guid)val;
 					break;
@@ -597,7 +597,7 @@ namespace TelvoNia
 						dr["status"]=value;
 						AddChanged(FieldInfo.FieldDataType.GUID,"status");
 						//If Done then set percentComplete to 100
-						if (value==MproAppEx.Database.GoalDoneGuid && PercentComplete!=100)
+						if (value==MproAppEx.Database.GoalDoneGuid && PercentComplete<100)
 						{
 							// This goes through UserNum5, whose setter sees 100 and a status
 							// already equal to done, so it does not set Status again.
