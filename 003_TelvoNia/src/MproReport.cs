@@ -387,14 +387,16 @@ namespace TelvoNia
                 // returned instead. Those bytes are never written to the row.
                 if ((dr == null) || (dr["thumbnail"] == System.DBNull.Value))
                 {
-                    Stream st = MproAppEx.GetResourceStream("NoPreview.png");
-                    st.Position = 0;
-                    byte[] bytes = new byte[st.Length];
-                    // Reads the whole stream with a single Read call. This assumes the stream
-                    // returns everything at once, and it truncates stream lengths beyond the range
-                    // of Int32.
-                    st.Read(bytes,0,Convert.ToInt32(st.Length));
-                    return bytes;
+                    using (Stream st = MproAppEx.GetResourceStream("NoPreview.png"))
+                    {
+                        st.Position = 0;
+                        byte[] bytes = new byte[st.Length];
+                        // Reads the whole stream with a single Read call. This assumes the stream
+                        // returns everything at once, and it truncates stream lengths beyond the range
+                        // of Int32.
+                        st.Read(bytes,0,Convert.ToInt32(st.Length));
+                        return bytes;
+                    }
                 }
                 else
                     return (byte[])dr["thumbnail"];
