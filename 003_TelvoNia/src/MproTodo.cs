@@ -481,7 +481,7 @@ namespace TelvoNia
 
                 set
                 {
-                        // Like every setter in this class except NoSync and HideTime, an
+                        // Like every setter in this class, an
                         // assignment on an item with no row is dropped and nothing is marked
                         // changed.
                         if (dr != null)
@@ -1046,8 +1046,11 @@ namespace TelvoNia
 
                 set
                 {
-                        dr["nosync"] = value;
-                        AddChanged(FieldInfo.FieldDataType.Bool, "nosync");
+                        if (dr != null)
+                        {
+                                dr["nosync"] = value;
+                                AddChanged(FieldInfo.FieldDataType.Bool, "nosync");
+                        }
                 }
         }
 
@@ -1071,8 +1074,11 @@ namespace TelvoNia
 
                 set
                 {
-                        dr["hidetime"] = value;
-                        AddChanged(FieldInfo.FieldDataType.Bool, "hidetime");
+                        if (dr != null)
+                        {
+                                dr["hidetime"] = value;
+                                AddChanged(FieldInfo.FieldDataType.Bool, "hidetime");
+                        }
                 }
         }
     } // end MproTodo class
