@@ -231,6 +231,7 @@ namespace TelvoNia
                     break;
                 case "xdata":
                     XData = (string)val;
+                    xdoc = null;
                     break;
                 case "filter":
                     Filter = (Guid)val;
@@ -250,6 +251,7 @@ namespace TelvoNia
             try
             {
                 MproAppEx.Database.LoadItem(this, guid);
+                xdoc = null;
                 changed.Clear();
             }
             catch (Exception e)
