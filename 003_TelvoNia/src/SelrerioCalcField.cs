@@ -841,8 +841,8 @@ namespace TelvoNia
 						{
 							// Non-numeric cells throw here, and nothing catches them in this
 							// method.
-							decimal r1 = Convert.ToDecimal(dr[Field1]);
-							decimal r2 = Convert.ToDecimal(dr[Field2]);
+							decimal r1 = dr.IsNull(Field1) ? new decimal(0) : Convert.ToDecimal(dr[Field1]);
+							decimal r2 = dr.IsNull(Field2) ? new decimal(0) : Convert.ToDecimal(dr[Field2]);
 
 							switch (Operator)
 							{
@@ -935,6 +935,7 @@ namespace TelvoNia
 					score = Convert.ToDouble(YellowValue);
 				}
 				catch {}
+				value = result;
 	
 				switch (FieldDataType)
 				{		
@@ -959,6 +960,7 @@ namespace TelvoNia
 					score = Convert.ToDouble(RedValue);
 				}
 				catch {}
+				value = result;
 	
 				switch (FieldDataType)
 				{		
