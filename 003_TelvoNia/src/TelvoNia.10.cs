@@ -156,6 +156,7 @@ namespace TelvoNia
                                             }
                                             kcount++;
                                         }
+                                        if (kcount == 0) { cmd += field + " like " + AddLikeParameter(daraw.SelectCommand, ""); }
                                         break;
                                     case MproKeywordOption.All:
                                         kcount = 0;
@@ -185,6 +186,7 @@ namespace TelvoNia
                                             }
                                             kcount++;
                                         }
+                                        if (kcount == 0) { cmd += field + " like " + AddLikeParameter(daraw.SelectCommand, ""); }
                                         break;
                                     case MproKeywordOption.Exact:
                                         string exact = "";
@@ -294,6 +296,7 @@ namespace TelvoNia
                                     }
                                     kcount++;
                                 }
+                                if (kcount == 0) { cmd += "description like " + AddLikeParameter(daraw.SelectCommand, ""); }
                                 break;
                             case MproKeywordOption.All:
                                 kcount = 0;
@@ -323,6 +326,7 @@ namespace TelvoNia
                                     }
                                     kcount++;
                                 }
+                                if (kcount == 0) { cmd += "description like " + AddLikeParameter(daraw.SelectCommand, ""); }
                                 break;
                             case MproKeywordOption.Exact:
                                 string exact = "";
@@ -1002,6 +1006,10 @@ namespace TelvoNia
                                 // 7 under a root with idx 12 gives "0000700012".
                                 position += String.Format("{0:00000}", dr.GetInt32(1));
                                 gui = dr.GetGuid(0);
+                            }
+                            else
+                            {
+                                gui = Guid.Empty;
                             }
                             // The reader is closed before the next ExecuteReader on the same
                             // command and connection.
