@@ -802,9 +802,11 @@ namespace TelvoNia
             {
                 string sql = "select title from MproGoals where guid=@gui";
 
-                SqlCommand gcmd = new SqlCommand(sql, sqlcon);
-                gcmd.Parameters.AddWithValue("@gui", guid);
-                g = gcmd.ExecuteScalar();
+                using (SqlCommand gcmd = new SqlCommand(sql, sqlcon))
+                {
+                    gcmd.Parameters.AddWithValue("@gui", guid);
+                    g = gcmd.ExecuteScalar();
+                }
             }
             // When the goal does not exist, the stored title is null or a call yields no value,
             // the method returns an empty string.
