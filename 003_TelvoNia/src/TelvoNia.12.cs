@@ -704,6 +704,7 @@ namespace TelvoNia
                     try { sqltrans.Rollback(); }
                     catch { }
                     MproAppEx.ShowError(ex);
+                    return;
                 }
                 if (prog.Goal != Guid.Empty && MproAppEx.EnableRollup)
                 {
@@ -921,8 +922,9 @@ namespace TelvoNia
                             }
                             goal.Update();
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            MproAppEx.ShowError(ex);
                         }
                     }
                 }
