@@ -87,7 +87,7 @@ namespace TelvoNia
 					da.SelectCommand.CommandTimeout = 600;
 					da.Fill(ds);
 				}
-				cmd = @"update mprotodos set description=@d,commontext1=@ct1 where guid=@gui";
+				cmd = @"update mprotodos set description=@d,editors=@i,commontext1=@ct1 where guid=@gui";
 				foreach (DataRow dr in ds.Tables[0].Rows)
 				{
 					using (SqlTransaction trans = sqlcon.BeginTransaction())
