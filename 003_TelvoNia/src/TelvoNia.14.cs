@@ -220,8 +220,8 @@ namespace TelvoNia
                             }
                             break;
 
-                        // When either conversion fails, the values that were not assigned stay at
-                        // 0. If both fail, the comparison is 0 == 0 and reports a match.
+                        // When either conversion fails, the row matches neither EQUAL nor
+                        // NOTEQUAL.
                         case MproCriteriaValueType.Float:
                             decV = (decimal)0.0;
                             floatV = (decimal)0.0;
@@ -229,11 +229,13 @@ namespace TelvoNia
                             {
                                 decV = Convert.ToDecimal(crit.Value);
                                 floatV = ((decimal)dr[crit.Column]);
+                                result = (decV == floatV);
                             }
                             catch
                             {
+                                // the inversion below turns this into false for NOTEQUAL
+                                result = (crit.MatchType == MproFilterMatchType.QCM_NOTEQUAL);
                             }
-                            result = (decV == floatV);
                             break;
 
                         case MproCriteriaValueType.Date:
@@ -267,7 +269,7 @@ namespace TelvoNia
                     }
                     // This inversion also turns a result that stayed false after a swallowed cast
                     // failure into true. A criterion value that cannot be parsed therefore makes
-                    // NOTEQUAL match.
+                    // NOTEQUAL match, except in the Float case.
                     if (crit.MatchType == MproFilterMatchType.QCM_NOTEQUAL)
                         result = !result;
                     break;
@@ -356,13 +358,14 @@ namespace TelvoNia
                             floatV = (decimal)0.0;
                             try
                             {
-                                // If the criterion value cannot be parsed, the threshold falls
-                                // back to 0. The cell cast below is outside the try, so a DBNull
+                                // If the criterion value cannot be parsed, result stays false.
+                                // The cell cast below is outside the try, so a DBNull
                                 // cell throws.
                                 floatV = Convert.ToDecimal(crit.Value);
                             }
                             catch
                             {
+                                break;
                             }
                             result = (((decimal)dr[crit.Column]) < floatV);
                             break;
@@ -456,6 +459,7 @@ namespace TelvoNia
                             }
                             catch
                             {
+                                break;
                             }
                             result = (((decimal)dr[crit.Column]) > floatV);
                             break;
@@ -547,6 +551,7 @@ namespace TelvoNia
                             }
                             catch
                             {
+                                break;
                             }
                             result = (((decimal)dr[crit.Column]) <= floatV);
                             break;
@@ -647,6 +652,7 @@ namespace TelvoNia
                             }
                             catch
                             {
+                                break;
                             }
                             result = (((decimal)dr[crit.Column]) >= floatV);
                             break;
@@ -1024,9 +1030,8 @@ namespace TelvoNia
                     switch ((MproDataType)Enum.Parse(typeof(MproDataType), (string)dr["datatype"]))
                     {
                         case MproDataType.Goal:
-                            // An unparseable criterion and an unreadable link both fall back to
-                            // Guid.Empty. In that case any goal whose strategiclink is also
-                            // unreadable or empty compares equal and matches.
+                            // An unparseable criterion leaves result false. An unreadable link
+                            // falls back to Guid.Empty.
                             work1 = Guid.Empty;
                             try
                             {
@@ -1034,6 +1039,7 @@ namespace TelvoNia
                             }
                             catch
                             {
+                                break;
                             }
                             work2 = Guid.Empty;
                             try
