@@ -306,6 +306,7 @@ namespace TelvoNia {
             enableDbEvents = this.MproAppEx.EnableDatabaseEvents;
             // Saved value is restored at the end of the method, after the V2 step.
             this.MproAppEx.EnableDatabaseEvents = false;
+            try {
             System.Xml.XmlDocument goalXDoc;
             goalXDoc = new System.Xml.XmlDocument();
             // Field XML is loaded before the transaction; new field nodes are appended in memory
@@ -737,7 +738,10 @@ namespace TelvoNia {
             }
             // Runs whether or not the first step succeeded.
             this.CreateAnalysisExtensionsV2(columnsOnly);
-            this.MproAppEx.EnableDatabaseEvents = enableDbEvents;
+            }
+            finally {
+                this.MproAppEx.EnableDatabaseEvents = enableDbEvents;
+            }
         }
         /// <summary>
         /// Second batch of analysis columns, userdate29 through userdate70, with its own
@@ -749,6 +753,8 @@ namespace TelvoNia {
             // Reloads goalfields from config, so it sees the field definitions the first step
             // saved.
             goalXDoc.LoadXml(this.GetConfig("goalfields", "*", "*"));
+            bool committed;
+            committed = false;
             System.Xml.XmlNode goalFieldsNode;
             goalFieldsNode = goalXDoc.DocumentElement.SelectSingleNode("fields");
             using (System.Data.SqlClient.SqlTransaction tran = this.sqlcon.BeginTransaction()) {
@@ -802,6 +808,7 @@ namespace TelvoNia {
                         }
                     }
                     tran.Commit();
+                    committed = true;
                 }
                 catch (System.Exception ex) {
                     try {
@@ -812,9 +819,9 @@ namespace TelvoNia {
                     this.MproAppEx.ShowError(ex);
                 }
             }
-            // Config is written after the transaction and only for a full setup; if the
-            // transaction failed, definitions for the missing columns are still saved.
-            if (!columnsOnly) {
+            // Config is written after the transaction and only for a full setup, and only if
+            // the transaction committed.
+            if (!columnsOnly && committed) {
                 this.PutConfig("goalfields", "*", "*", goalXDoc.OuterXml);
                 MproGeneric genFld;
                 genFld = new MproGeneric(this.MproAppEx);
