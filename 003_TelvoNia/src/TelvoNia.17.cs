@@ -186,9 +186,10 @@ namespace TelvoNia
 					ret = DeSerializeArrayList(d);
 				}
 			}
-			catch
+			catch (Exception e2)
 			{
 				ret = new ArrayList();
+				MproAppEx.ShowError(e2);
 			}
 			return ret;
 		}
@@ -363,8 +364,8 @@ namespace TelvoNia
 						if(xn.Attributes["weight"] != null)
 						{
 							cwgt = Convert.ToInt32(xn.Attributes["weight"].Value);
-							totalweight += cwgt;
 						}
+						totalweight += cwgt;
 						decimal ts = (decimal)dr["score"] * (decimal)cwgt;
 						totalscore += ts;
 					}
@@ -520,13 +521,14 @@ namespace TelvoNia
 					}
 					trans.Commit();
 				}
-				catch
+				catch (Exception e2)
 				{
 					try
 					{
 						trans.Rollback();
 					}
 					catch {}
+					MproAppEx.ShowError(e2);
 				}
 			}
 		}
@@ -562,13 +564,14 @@ namespace TelvoNia
 					}
 					trans.Commit();
 				}
-				catch
+				catch (Exception e2)
 				{
 					try
 					{
 						trans.Rollback();
 					}
 					catch {}
+					MproAppEx.ShowError(e2);
 				}
 			}
 		}
