@@ -66,8 +66,9 @@ namespace TelvoNia
             // A database cannot be dropped while other sessions use it; SINGLE_USER WITH ROLLBACK
             // IMMEDIATE rolls back and disconnects them first.
             string cmdText = "ALTER DATABASE " + quotedName + " SET SINGLE_USER WITH ROLLBACK IMMEDIATE";
-            // Runs on the directory connection, which must be closed on entry because Open throws
-            // on an already open connection. OpenDirectory reopens it afterwards.
+            // Runs on the directory connection, which is closed first because Open throws on an
+            // already open connection. OpenDirectory reopens it afterwards.
+            this.dircon.Close();
             this.dircon.Open();
             using (SqlCommand command = new SqlCommand(cmdText, this.dircon))
             {
