@@ -185,9 +185,11 @@ namespace TelvoNia
             try
             {
                 string sqlRootPath = "SOFTWARE\\Microsoft\\Microsoft SQL Server\\MSSQL.1\\Setup";
-                RegistryKey localMachineHive = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "");
-                RegistryKey sqlRootKey = localMachineHive.OpenSubKey(sqlRootPath);
-                s = (string)sqlRootKey.GetValue("SQLDataRoot") + "\\Data\\";
+                using (RegistryKey localMachineHive = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ""))
+                using (RegistryKey sqlRootKey = localMachineHive.OpenSubKey(sqlRootPath))
+                {
+                    s = (string)sqlRootKey.GetValue("SQLDataRoot") + "\\Data\\";
+                }
             }
             catch { }
 
@@ -552,6 +554,8 @@ namespace TelvoNia
                 catch (Exception e)
                 {
                     MproAppEx.ShowError(e);
+                    dircon.Close();
+                    return;
                 }
             }
             sqlAll =
@@ -608,14 +612,14 @@ namespace TelvoNia
         /// Imports every *.mproreport file in the Reports folder under the current directory. Files
         /// with no version attribute on the root are skipped, and files that fail to load or parse
         /// are ignored. Database events are off during the import and are restored afterwards. If
-        /// GetFiles throws, the events flag is not restored.
+        /// GetFiles throws, the events flag is not changed.
         /// </summary>
         private void ImportReports()
         {
-            bool eventsEnabled = MproAppEx.EnableDatabaseEvents;
-            MproAppEx.EnableDatabaseEvents = false;
             // only v 4 and higher 
             string[] fps = System.IO.Directory.GetFiles(System.IO.Directory.GetCurrentDirectory() + "\\Reports", "*.mproreport");
+            bool eventsEnabled = MproAppEx.EnableDatabaseEvents;
+            MproAppEx.EnableDatabaseEvents = false;
             for (int i = 0; i < fps.Length; i++)
             {
                 string p = fps[i].Trim();
@@ -700,7 +704,7 @@ namespace TelvoNia
             }
             else
             {
-                string sqlAll = "select * from MproGoals where deleted=0 and (statusmanual=1 or guid not in (select parent from MproGoals))"
+                string sqlAll = "select * from MproGoals where deleted=0 and (statusmanual=1 or guid not in (select parent from MproGoals where parent is not null))"
                 + " and ((start>'1/1/1901' and start<getutcdate() and status=@notstarted) or (due>'1/1/1901' and due<getutcdate() and ( status=@notstarted or status=@ontrack)))";
                 bool eventsEnabled = MproAppEx.EnableDatabaseEvents;
                 try
@@ -838,7 +842,8 @@ namespace TelvoNia
                 }
                 catch 
                 {
-                    // do nothing and allow sql server to be used. (initialized to use.)
+                    // fall back and allow sql server to be used.
+                    useMpro7Net = false;
                 }
             }
             if (!useMpro7Net)
