@@ -673,6 +673,10 @@ namespace TelvoNia
         {
             MproAppEx.EnableDatabaseEvents = false;
 
+            try
+            {
+            try
+            {
             // Each call to ShowGlobalProgress replaces the text of the one progress display. The
             // display is not stacked or reopened.
             MproAppEx.ShowGlobalProgress("Refreshing Goal Durations..", "Step 1 of 4");
@@ -686,11 +690,12 @@ namespace TelvoNia
             
             MproAppEx.ShowGlobalProgress("Refreshing Percent Resourced Values..", "Step 4 of 4");
             RefreshPercentResourced();
-
-            MproAppEx.HideGlobalProgress();
-
-            try
+            }
+            finally
             {
+                MproAppEx.HideGlobalProgress();
+            }
+
                 // update version.
                 using (SqlTransaction transaction = sqlcon.BeginTransaction())
                 {
