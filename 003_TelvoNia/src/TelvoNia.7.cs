@@ -274,10 +274,8 @@ namespace TelvoNia
 
 				fcont.AppendChild(fld);
 
-				// The goal field list is saved through PutConfig before the transaction starts, so
-				// a later rollback does not undo these four added fields.
-				PutConfig("goalfields","*","*",doc.OuterXml);
-
+				// The goal field list is saved through PutConfig only after the transaction
+				// commits, so a rerun after a rollback does not add these four fields twice.
 				using (SqlTransaction tran = sqlcon.BeginTransaction())
 				{
 					try 
@@ -342,6 +340,7 @@ namespace TelvoNia
 
 						}
 						tran.Commit();
+						PutConfig("goalfields","*","*",doc.OuterXml);
 					}
 					catch (Exception ex)
 					{
@@ -1061,17 +1060,23 @@ namespace TelvoNia
 
 			string q = "delete databases where guid=@gui";
 			dircon.Open();
-            
-			using (SqlTransaction tran = dircon.BeginTransaction())
+			try
 			{
-				using (SqlCommand cmd=new SqlCommand(q,dircon, tran))
+            
+				using (SqlTransaction tran = dircon.BeginTransaction())
 				{
-					cmd.Parameters.AddWithValue("@gui",Directory.Tables[0].Rows[ix]["guid"]);
-					cmd.ExecuteNonQuery();
-					tran.Commit();
+					using (SqlCommand cmd=new SqlCommand(q,dircon, tran))
+					{
+						cmd.Parameters.AddWithValue("@gui",Directory.Tables[0].Rows[ix]["guid"]);
+						cmd.ExecuteNonQuery();
+						tran.Commit();
+					}
 				}
 			}
-			dircon.Close();
+			finally
+			{
+				dircon.Close();
+			}
 
 			// Drop database, if necessary
 			if (drop)
@@ -1093,16 +1098,22 @@ namespace TelvoNia
 			// Closing brackets are doubled so the name stays a single quoted identifier.
 			string q = "DROP DATABASE ["+dbname.Replace("]","]]")+"]";
 
-			using (SqlCommand cmd=new SqlCommand(q,dircon))
+			try
 			{
-				cmd.ExecuteNonQuery();
+				using (SqlCommand cmd=new SqlCommand(q,dircon))
+				{
+					cmd.ExecuteNonQuery();
 
-				q = "delete Databases where dbname=@dbname";
-				cmd.CommandText = q;
-				cmd.Parameters.AddWithValue("@dbname",ActiveDbDatabaseName);
-				cmd.ExecuteNonQuery();
+					q = "delete Databases where dbname=@dbname";
+					cmd.CommandText = q;
+					cmd.Parameters.AddWithValue("@dbname",ActiveDbDatabaseName);
+					cmd.ExecuteNonQuery();
+				}
 			}
-			dircon.Close();
+			finally
+			{
+				dircon.Close();
+			}
 
 			OpenDirectory();
 		}
