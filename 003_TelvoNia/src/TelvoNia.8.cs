@@ -165,6 +165,8 @@ namespace TelvoNia
                 }
                 catch { }
                 MproAppEx.ShowError(exc);
+                dircon.Close();
+                return -1;
             }
             // The directory is reloaded so the new row is present in Directory before its index is
             // searched.
@@ -303,6 +305,13 @@ namespace TelvoNia
             {
                 exc = e;
                 MproAppEx.ShowError(exc);
+                cmd.Dispose();
+                dircon.Close();
+                MproAppEx.EnableDatabaseEvents = true;
+                MproAppEx.EnableAudit = true;
+                MproAppEx.EnableRollup = true;
+                OpenDatabase(activeDb);
+                return;
             }
             cmd.Dispose();
             dircon.Close();
@@ -1070,10 +1079,9 @@ namespace TelvoNia
                                         foreach (DataRow dr_loopVariable in sgs.Tables["goals"].Rows)
                                         {
                                             dr = dr_loopVariable;
-                                            // A child's weight defaults to 100 but is added to
-                                            // wsum only when its weight attribute parses. A child
-                                            // whose weight fails to parse still adds score times
-                                            // 100 to the sum but nothing to the divisor.
+                                            // A child's weight defaults to 100 when its weight
+                                            // attribute does not parse, and the weight used is
+                                            // added to both the sum and the divisor.
                                             weight = 100;
                                             if (dr["xdata"] != System.DBNull.Value)
                                             {
@@ -1095,7 +1103,6 @@ namespace TelvoNia
                                                         try
                                                         {
                                                             weight = Convert.ToInt32(wsn.Attributes["weight"].Value);
-                                                            wsum += weight;
                                                         }
                                                         catch
                                                         {
@@ -1105,6 +1112,7 @@ namespace TelvoNia
                                                     {
                                                         continue;
                                                     }
+                                                    wsum += weight;
                                                     sumd += (decimal)dr["score"] * (decimal)weight;
                                                 }
                                             }
