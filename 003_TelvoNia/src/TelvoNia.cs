@@ -624,6 +624,10 @@ namespace TelvoNia
                     bOr = true;
                 }
             }
+            if (!bOr)
+            {
+                select += "1=0";
+            }
 
             SqlDataAdapter da = new SqlDataAdapter(select, sqlcon);
             try
