@@ -401,14 +401,22 @@ namespace TelvoNia
             Guid whoguid;
             string statement = "select guid from MproResources where employeeid=@eid";
             SqlCommand command = new SqlCommand(statement, sqlcon);
-            // A null employee id is matched as an empty string instead of SQL NULL.
-            command.Parameters.AddWithValue("@eid", eid ?? "");
-            object res = command.ExecuteScalar();
-            // Guid.Empty means no resource has this employee id. When several match, ExecuteScalar
-            // returns the first row's guid.
-            if (res == null)
-                return Guid.Empty;
-            whoguid = (Guid)res;
+            try
+            {
+                // A null employee id is matched as an empty string instead of SQL NULL.
+                command.Parameters.AddWithValue("@eid", eid ?? "");
+                object res = command.ExecuteScalar();
+                // Guid.Empty means no resource has this employee id. When several match, ExecuteScalar
+                // returns the first row's guid.
+                if (res == null)
+                    return Guid.Empty;
+                whoguid = (Guid)res;
+            }
+            finally
+            {
+                if (command != null)
+                    ((System.IDisposable)command).Dispose();
+            }
 
             return whoguid;
         }
