@@ -358,6 +358,7 @@ namespace TelvoNia
 			get
 			{
 				if(dr==null)return "";
+				else if(dr["comment"]==System.DBNull.Value) return "";
 				else return (string)dr["comment"];
 			}
 			set
