@@ -284,10 +284,10 @@ namespace MproGroupWise
 										((DIGWTask6)md).TaskPriority = 2;
 										break;
 									case "3":
-										((DIGWTask6)md).TaskPriority = 2;
+										((DIGWTask6)md).TaskPriority = 3;
 										break;
 									case "CP":
-										((DIGWTask6)md).TaskPriority = 0;
+										((DIGWTask6)md).TaskPriority = 4;
 										break;
 									default:
 										((DIGWTask6)md).TaskPriority = 2;
@@ -316,7 +316,12 @@ namespace MproGroupWise
 					}
 				}
 			}
-			catch { }
+			catch (Exception e)
+			{
+				lastError = e.Message;
+				MproGroupWiseWait(this, new GroupWiseWaitEventArgs(false));
+				throw;
+			}
 		}
 		
 		public void UpdateTodo(XmlNode xrec)
@@ -378,10 +383,10 @@ namespace MproGroupWise
 										((DIGWTask6)md).TaskPriority = 2;
 										break;
 									case "3":
-										((DIGWTask6)md).TaskPriority = 2;
+										((DIGWTask6)md).TaskPriority = 3;
 										break;
 									case "CP":
-										((DIGWTask6)md).TaskPriority = 0;
+										((DIGWTask6)md).TaskPriority = 4;
 										break;
 									default:
 										((DIGWTask6)md).TaskPriority = 2;
@@ -410,7 +415,12 @@ namespace MproGroupWise
 					}
 				}
 			}
-			catch { }
+			catch (Exception e)
+			{
+				lastError = e.Message;
+				MproGroupWiseWait(this, new GroupWiseWaitEventArgs(false));
+				throw;
+			}
 		}
 
 		public void UpdateEvent(XmlNode xrec)
@@ -485,7 +495,12 @@ namespace MproGroupWise
 					}
 				}
 			}
-			catch { }
+			catch (Exception e)
+			{
+				lastError = e.Message;
+				MproGroupWiseWait(this, new GroupWiseWaitEventArgs(false));
+				throw;
+			}
 		}
 		
 		public void GetReturnGoals(XmlTextWriter w, DateTime serverLastSync)
