@@ -413,9 +413,8 @@ namespace TelvoNia
 		/// <summary>
 		/// For a goal whose score element has scorebasis SubGoalAverage or SubGoalWeightedAverage,
 		/// the average score of the sub-goals that have a score element, weighted by their weight
-		/// attribute for the weighted basis, by the same rule as GetRollupValue: a sub-goal without a
-		/// readable weight adds its score times 100 to the sum and nothing to the divisor. Null for
-		/// any other goal, whose score does not come from its sub-goals.
+		/// attribute (100 when it is missing) for the weighted basis. Null for any other goal, whose
+		/// score does not come from its sub-goals.
 		/// </summary>
 		private object RollScore(DataRow goal, ArrayList subs)
 		{
@@ -440,7 +439,6 @@ namespace TelvoNia
 					continue;
 				}
 				decimal weight = 1M;
-				bool counted = true;
 				if (weighted)
 				{
 					weight = 100M;
@@ -450,16 +448,12 @@ namespace TelvoNia
 					}
 					catch
 					{
-						counted = false;
 					}
 				}
 				sum += RollDecimal(r["score"]) * weight;
-				if (counted)
-				{
-					weights += weight;
-				}
+				weights += weight;
 			}
-			return (weights > 0) ? Math.Round(sum / weights, 4) : sum;
+			return (weights > 0) ? Math.Round(sum / weights, 4) : 0M;
 		}
 
 		private static XmlNode ScoreNode(object xdata)
