@@ -295,14 +295,16 @@ namespace TelvoNia
 				// array is read from the resource on each call.
 				if( dr == null  || dr["thumbnail"] == DBNull.Value) {
 					// return default "no preview" image. 
-					Stream s = MproAppEx.GetResourceStream("NoPreview.png");
-					// Rewind first so the read starts at the beginning even if the stream was read
-					// before.
-					s.Position = 0;
-					byte[] bytes = new byte[s.Length];
-					s.Read(bytes, 0, Convert.ToInt32(s.Length));
+					using (Stream s = MproAppEx.GetResourceStream("NoPreview.png"))
+					{
+						// Rewind first so the read starts at the beginning even if the stream was read
+						// before.
+						s.Position = 0;
+						byte[] bytes = new byte[s.Length];
+						s.Read(bytes, 0, Convert.ToInt32(s.Length));
 
-					return bytes;
+						return bytes;
+					}
 				}
 				else return (byte[]) dr["thumbnail"];
 			}
