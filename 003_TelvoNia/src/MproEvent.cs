@@ -1263,8 +1263,11 @@ namespace TelvoNia
             }
             set
             {
-                dr["nosync"] = value;
-                this.AddChanged(FieldInfo.FieldDataType.Bool, "nosync");
+                if (this.dr != null)
+                {
+                    dr["nosync"] = value;
+                    this.AddChanged(FieldInfo.FieldDataType.Bool, "nosync");
+                }
             }
         }
 
@@ -1285,8 +1288,11 @@ namespace TelvoNia
             }
             set
             {
-                dr["occurrence"] = value;
-                this.AddChanged(FieldInfo.FieldDataType.Bool, "occurrence");
+                if (this.dr != null)
+                {
+                    dr["occurrence"] = value;
+                    this.AddChanged(FieldInfo.FieldDataType.Bool, "occurrence");
+                }
             }
         }
 
@@ -1307,8 +1313,11 @@ namespace TelvoNia
             }
             set
             {
-                dr["hidetime"] = value;
-                this.AddChanged(FieldInfo.FieldDataType.Bool, "hidetime");
+                if (this.dr != null)
+                {
+                    dr["hidetime"] = value;
+                    this.AddChanged(FieldInfo.FieldDataType.Bool, "hidetime");
+                }
             }
         }
     }
