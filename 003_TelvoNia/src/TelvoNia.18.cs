@@ -353,6 +353,7 @@ namespace TelvoNia
 											s1++;
 										}
 									}
+									if (s1==0) strbldr.AppendFormat("{0} like {1}",QuoteFieldName(s),AddKeywordParameter(da.SelectCommand,""));
 								break;
 
 								case MproKeywordOption.All:
@@ -394,6 +395,7 @@ namespace TelvoNia
 											s2++;
 										}
 									}
+									if (s2==0) strbldr.AppendFormat("{0} like {1}",QuoteFieldName(s),AddKeywordParameter(da.SelectCommand,""));
 								break;
 
 								// Exact joins the trimmed, non-empty keywords with single spaces
@@ -555,6 +557,7 @@ namespace TelvoNia
                                     s1++;
 								}
 							}
+								if (s1==0) strbldr.AppendFormat("description like {0}",AddKeywordParameter(da.SelectCommand,""));
 							break;
 
 						// In All mode each keyword becomes a parenthesised (description or title)
@@ -603,6 +606,7 @@ namespace TelvoNia
                                     s2++;
 								}
 							}
+								if (s2==0) strbldr.AppendFormat("description like {0}",AddKeywordParameter(da.SelectCommand,""));
 							break;
 
 						// Same phrase building as the goal Exact case; the single phrase is tested
