@@ -256,6 +256,11 @@ namespace BackEnd.Tests
 				cards[1].Update();
 				Assert.Equal(1.5m, LoadGoal(s, g1.Id).HoursActual);
 				Assert.Equal(2.25m, LoadGoal(s, g2.Id).HoursActual);
+				// hours entered by hand are kept
+				MproGoal byHand = LoadGoal(s, g2.Id);
+				byHand.HoursActual = 8m;
+				Assert.Equal(8m, byHand.HoursActual);
+				Assert.True(byHand.HoursActualManual);
 				Assert.Empty(s.Errors);
 			}
 		}

@@ -207,6 +207,7 @@ namespace BackEnd.Tests
 				Assert.False(s.Db.GoalsHaveSubGoals(d.Id + "," + b.Id));
 				b.Demote(c.Id);
 				Assert.Equal("A C B", Titles(s.Db.GetGoalTree(a.Id)));
+				Assert.Equal("", s.Db.GetGoalPositionKey(Guid.NewGuid()));
 
 				// an empty parent is ignored; a goal under itself is refused and rolled back
 				b.Demote(Guid.Empty);
@@ -355,6 +356,14 @@ namespace BackEnd.Tests
 				g.Update();
 				c1.StrategicLink = g.Id;
 				c1.Update();
+				Assert.Equal(55M, s.Db.RecalcScore(g.Id));
+				// a score element without a weight counts with weight 100
+				c1.XData = c1.XData.Replace(" weight=\"2\"", "");
+				c1.Update();
+				p.XData = "<goal><score scorebasis=\"SubGoalWeightedAverage\">" + Bands + "</score></goal>";
+				p.Update();
+				p.RecalcScore(true);
+				Assert.Equal(55M, p.Score);
 				Assert.Equal(55M, s.Db.RecalcScore(g.Id));
 				Assert.Empty(s.Errors);
 			}

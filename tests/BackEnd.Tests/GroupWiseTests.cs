@@ -126,6 +126,10 @@ namespace BackEnd.Tests
 				Assert.Same(todo, Assert.Single(Items("Mpro_Todos")));
 				Assert.Equal("Call Bob back", ((DIGWFormattedText)todo.Subject).PlainText);
 				Assert.True(todo.Completed);
+				gw.UpdateTodo(Rec(todo.MessageID, mproid, "<field id='702'>20250116100000</field><field id='704'>3</field>"));
+				Assert.Equal(3, todo.TaskPriority);
+				gw.UpdateTodo(Rec(todo.MessageID, mproid, "<field id='702'>20250116100000</field><field id='704'>CP</field>"));
+				Assert.Equal(4, todo.TaskPriority);
 			}
 		}
 

@@ -78,10 +78,12 @@ namespace BackEnd.Tests
 				// a blank keyword is skipped and a % in one is matched as itself
 				Assert.Equal(new[] { "Hiring" }, goals(new[] { " ", "hir" }, MproKeywordOption.Any, true, ann.Id));
 				Assert.Empty(goals(new[] { "2%4" }, MproKeywordOption.Any, true, ann.Id));
+				Assert.Equal(2, goals(new[] { " " }, MproKeywordOption.All, true, ann.Id).Length);
 
 				MproTodo todo = NewTodo(s, "Budget review", new DateTime(2024, 3, 1));
 				Assert.Equal(new[] { "Budget review" }, titles(s.Db.SearchRecords(MproDataType.Todo, title, new[] { "review", "budget" }, MproKeywordOption.All, false)));
 				Assert.Empty(titles(s.Db.SearchRecords(MproDataType.Todo, title, new[] { "review", "budget" }, MproKeywordOption.Exact, false)));
+				Assert.Equal(new[] { "Budget review" }, titles(s.Db.SearchRecords(MproDataType.Todo, title, new[] { "" }, MproKeywordOption.Any, false)));
 
 				MproDocument doc = new MproDocument(s.App);
 				doc.Create();
