@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-	// The goal jobs (B1-B8 of the job survey), run through the library as its caller does.
+	// The goal jobs, run through the library as its caller does.
 	public class GoalTests
 	{
 		const string Bands = "<red operator=\"LT\" expression=\"50\"/><yellow operator=\"GE\" expression=\"50\"/><green operator=\"GE\" expression=\"80\"/>";

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-	// The database lifecycle jobs A1-A9 run as the library's caller runs them (TelvoNiaSession).
+	// The database lifecycle jobs run as the library's caller runs them (TelvoNiaSession).
 	public class LifecycleTests
 	{
 		static string ServerFolder(TelvoNiaSession s)

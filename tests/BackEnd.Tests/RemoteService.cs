@@ -58,7 +58,7 @@ namespace BackEnd.Tests
 			return "server=" + s.Folder + "/server;database=" + s.Db.ActiveDbDatabaseName + ";Integrated Security=SSPI;";
 		}
 
-		// The server side of the web service [A11]: new TelvoNia(true) opened with OpenDatabase(connection string) on
+		// The server side of the web service: new TelvoNia(true) opened with OpenDatabase(connection string) on
 		// the database of a SQL-mode session, its errors collected in the session's Errors.
 		public static TelvoNia.TelvoNia Server(TelvoNiaSession s)
 		{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BackEnd.Tests
 {
-	// [A10] The remote mode: the library's start with Mpro7Smart.XML enabled, against the web service's stand-in serving a
+	// The remote mode: the library's start with Mpro7Smart.XML enabled, against the web service's stand-in serving a
 	// database made through the library; each job's result compared with what SQL mode gives on the same database.
 	public class RemoteTests
 	{
@@ -260,7 +260,7 @@ namespace BackEnd.Tests
 		}
 	}
 
-	// [A11] The server side of the web service: the flat "Ex" methods the stand-in calls, each on its own through
+	// The server side of the web service: the flat "Ex" methods the stand-in calls, each on its own through
 	// new TelvoNia(true) + OpenDatabase(connection string) on a database made through the library (no service).
 	public class ServerSideTests
 	{
