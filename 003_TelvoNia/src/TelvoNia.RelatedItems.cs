@@ -62,7 +62,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 
@@ -95,7 +95,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 
@@ -133,7 +133,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 
@@ -159,7 +159,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
  			}
 			return ds;
@@ -256,7 +256,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (sqltrans != null) ((IDisposable)sqltrans).Dispose();
+                    if (sqltrans != null) sqltrans.Dispose();
                 }
                 if (MproAppEx.EnableDatabaseEvents)
                 {
@@ -294,7 +294,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -319,7 +319,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
  			}
 			return ds;
@@ -346,7 +346,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -371,7 +371,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -396,7 +396,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -434,7 +434,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -487,7 +487,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
             }
             return ds;
@@ -517,7 +517,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
             }
             return ds;
@@ -601,7 +601,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;
@@ -694,7 +694,7 @@ namespace TelvoNia
                     }
                     finally
                     {
-                        if (lcom != null) ((IDisposable)lcom).Dispose();
+                        if (lcom != null) lcom.Dispose();
                     }
 
                     sqltrans.Commit();
@@ -836,7 +836,7 @@ namespace TelvoNia
                                 }
                                 finally
                                 {
-                                    if (lcom != null) ((IDisposable)lcom).Dispose();
+                                    if (lcom != null) lcom.Dispose();
                                 }
 
                                 if (goal.Results != results)
@@ -863,7 +863,7 @@ namespace TelvoNia
                                         }
                                         finally
                                         {
-                                            if (tda != null) ((IDisposable)tda).Dispose();
+                                            if (tda != null) tda.Dispose();
                                         }
 
                                         if (tds.Tables.Count > 0)
@@ -916,7 +916,7 @@ namespace TelvoNia
                                     }
                                     finally
                                     {
-                                        if (tds != null) ((IDisposable)tds).Dispose();
+                                        if (tds != null) tds.Dispose();
                                     }
                                 }
                             }
@@ -957,7 +957,7 @@ namespace TelvoNia
                 }
                 finally
                 {
-                    if (da != null) ((IDisposable)da).Dispose();
+                    if (da != null) da.Dispose();
                 }
 			}
 			return ds;

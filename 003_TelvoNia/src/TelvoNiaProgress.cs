@@ -112,7 +112,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
 
 
@@ -148,7 +148,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -184,7 +184,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -240,7 +240,7 @@ namespace TelvoNia
                     finally
                     {
                         if (curDS != null)
-                            ((System.IDisposable)curDS).Dispose();
+                            curDS.Dispose();
                     }
                 }
             }
@@ -288,7 +288,7 @@ namespace TelvoNia
                     finally
                     {
                         if (curDS != null)
-                            ((System.IDisposable)curDS).Dispose();
+                            curDS.Dispose();
                     }
                 }
             }
@@ -336,7 +336,7 @@ namespace TelvoNia
                             finally
                             {
                                 if (adapter != null)
-                                    ((System.IDisposable)adapter).Dispose();
+                                    adapter.Dispose();
                             }
                         } 
                     }
@@ -344,7 +344,7 @@ namespace TelvoNia
                 finally
                 {
                     if (goals != null)
-                        ((System.IDisposable)goals).Dispose();
+                        goals.Dispose();
                 }
             }
 
@@ -387,7 +387,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -415,7 +415,7 @@ namespace TelvoNia
             finally
             {
                 if (command != null)
-                    ((System.IDisposable)command).Dispose();
+                    command.Dispose();
             }
 
             return whoguid;
@@ -471,7 +471,7 @@ namespace TelvoNia
                 finally
                 {
                     if (ds != null)
-                        ((System.IDisposable)ds).Dispose();
+                        ds.Dispose();
                 }
             }
             return ret;
@@ -645,7 +645,7 @@ namespace TelvoNia
                 finally
                 {
                     if (command != null)
-                        ((System.IDisposable)command).Dispose();
+                        command.Dispose();
                 }
             }
             return ret;
@@ -679,7 +679,7 @@ namespace TelvoNia
                 finally
                 {
                     if (command != null)
-                        ((System.IDisposable)command).Dispose();
+                        command.Dispose();
                 }
             }
             return ret;
@@ -715,7 +715,7 @@ namespace TelvoNia
                         finally
                         {
                             if (command != null)
-                                ((System.IDisposable)command).Dispose();
+                                command.Dispose();
                         }
                     }
                 }
@@ -760,7 +760,7 @@ namespace TelvoNia
                 finally
                 {
                     if (command != null)
-                        ((System.IDisposable)command).Dispose();
+                        command.Dispose();
                 }
             }
             return s;
@@ -791,7 +791,7 @@ namespace TelvoNia
                 finally
                 {
                     if (command != null)
-                        ((System.IDisposable)command).Dispose();
+                        command.Dispose();
                 }
             }
             return ret.Trim();
@@ -837,7 +837,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -978,7 +978,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -1100,7 +1100,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -1214,7 +1214,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -1272,7 +1272,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;
@@ -1340,7 +1340,7 @@ namespace TelvoNia
                 finally
                 {
                     if (adapter != null)
-                        ((System.IDisposable)adapter).Dispose();
+                        adapter.Dispose();
                 }
             }
             return ret;

@@ -1128,7 +1128,7 @@ namespace MproGroupWise
 							finally
 							{
 								if (z != null)
-									((IDisposable)z).Dispose();
+									z.Dispose();
 							}
 						}
 						else
