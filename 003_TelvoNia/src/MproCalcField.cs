@@ -917,7 +917,7 @@ namespace TelvoNia
 						// Example: 36 hours gives 1.5 days.
 						if (GreenValueType == CalcFieldScoreType.Days)
 						{
-							value = (double)result / (double)24;
+							value = result / 24;
 						}
 					break;
 				}
@@ -943,7 +943,7 @@ namespace TelvoNia
 					case CalcFieldDataType.Duration :
 						if (YellowValueType == CalcFieldScoreType.Days)
 						{
-							value = (double)result / (double)24;
+							value = result / 24;
 						}
 						break;
 				}
@@ -968,7 +968,7 @@ namespace TelvoNia
 					case CalcFieldDataType.Duration :
 						if (RedValueType == CalcFieldScoreType.Days)
 						{
-							value = (double)result / (double)24;
+							value = result / 24;
 						}
 						break;
 				}

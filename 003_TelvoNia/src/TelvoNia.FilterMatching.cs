@@ -223,8 +223,8 @@ namespace TelvoNia
                         // When either conversion fails, the row matches neither EQUAL nor
                         // NOTEQUAL.
                         case MproCriteriaValueType.Float:
-                            decV = (decimal)0.0;
-                            floatV = (decimal)0.0;
+                            decV = 0M;
+                            floatV = 0M;
                             try
                             {
                                 decV = Convert.ToDecimal(crit.Value);
@@ -355,7 +355,7 @@ namespace TelvoNia
                             break;
 
                         case MproCriteriaValueType.Float:
-                            floatV = (decimal)0.0;
+                            floatV = 0M;
                             try
                             {
                                 // If the criterion value cannot be parsed, result stays false.
@@ -452,7 +452,7 @@ namespace TelvoNia
                             break;
 
                         case MproCriteriaValueType.Float:
-                            floatV = (decimal)0.0;
+                            floatV = 0M;
                             try
                             {
                                 floatV = Convert.ToDecimal(crit.Value);
@@ -544,7 +544,7 @@ namespace TelvoNia
                             break;
 
                         case MproCriteriaValueType.Float:
-                            floatV = (decimal)0.0;
+                            floatV = 0M;
                             try
                             {
                                 floatV = Convert.ToDecimal(crit.Value);
@@ -645,7 +645,7 @@ namespace TelvoNia
                             break;
 
                         case MproCriteriaValueType.Float:
-                            floatV = (decimal)0.0;
+                            floatV = 0M;
                             try
                             {
                                 floatV = Convert.ToDecimal(crit.Value);
