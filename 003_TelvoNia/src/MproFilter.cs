@@ -259,7 +259,7 @@ namespace TelvoNia
 			int count = 0;
 			foreach (MproFilterCriteria fc in Criterias)
 			{
-				if ((fc.QCType & 8) == 8)
+				if ((fc.QCType & MproFilterCriteria.QC_ANDLOGIC) == MproFilterCriteria.QC_ANDLOGIC)
 				{
 					lastjoin = " AND ";
 				}

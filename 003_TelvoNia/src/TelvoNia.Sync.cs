@@ -45,13 +45,13 @@ namespace TelvoNia
 			bAux = MatchesCriteria(DataType, dr,cri,visible, hidedone, flatList);			
 			// Bit 1 clear means the second criterion is negated before it is combined. Only this
 			// criterion is checked for that bit; the third and fourth are used unnegated.
-			if((cri.QCType&1)==0)
+			if((cri.QCType&MproFilterCriteria.QC_INCLUDE)==0)
 				bAux = !bAux;
 			// Bit 8 joins with AND, bit 16 with OR. If neither bit is set, the second result is
 			// dropped and b keeps the first criterion's value.
-			if((cri.QCType&8)!=0)
+			if((cri.QCType&MproFilterCriteria.QC_ANDLOGIC)!=0)
 				b = b && bAux;
-			else if((cri.QCType&16)!=0)
+			else if((cri.QCType&MproFilterCriteria.QC_ORLOGIC)!=0)
 				b = b || bAux;
 
 			if(fltr.Criterias.Count < 3)
@@ -69,9 +69,9 @@ namespace TelvoNia
 			{
 				// With three criteria the third simply joins the first pair: for example, (true
 				// AND false) OR true gives true.
-				if((cri.QCType&8)!=0)
+				if((cri.QCType&MproFilterCriteria.QC_ANDLOGIC)!=0)
 					b = bAux2 && b;
-				else if((cri.QCType&16)!=0)
+				else if((cri.QCType&MproFilterCriteria.QC_ORLOGIC)!=0)
 					b = bAux2 || b;
 				return b; // done
 			}
@@ -81,16 +81,16 @@ namespace TelvoNia
 			bAux = MatchesCriteria(DataType, dr,cri,visible, hidedone, flatList);
 			// The fourth criterion joins the third using its own bits, making the group (c3 op4
 			// c4).
-			if((cri.QCType&8)!=0)
+			if((cri.QCType&MproFilterCriteria.QC_ANDLOGIC)!=0)
 				b = b && bAux;
-			else if((cri.QCType&16)!=0)
+			else if((cri.QCType&MproFilterCriteria.QC_ORLOGIC)!=0)
 				b = b || bAux;
 
 			// done, 4 criterias
 			// combine both sets
-			if((qc&8)!=0) 
+			if((qc&MproFilterCriteria.QC_ANDLOGIC)!=0) 
 				b = b && bAux2;
-			else if((qc&16)!=0)
+			else if((qc&MproFilterCriteria.QC_ORLOGIC)!=0)
 				b = b || bAux2;
 			// Criteria past the fourth are never evaluated, so a filter with five or more behaves
 			// as if it held only the first four.
