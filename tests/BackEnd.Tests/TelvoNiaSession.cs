@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using TelvoNia;
+using Xunit;
+
+// One test at a time: Mono's class loader has crashed the test host when collections loaded types in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BackEnd.Tests
 {
