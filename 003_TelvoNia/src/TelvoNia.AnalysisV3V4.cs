@@ -375,10 +375,10 @@ namespace TelvoNia
 								sqlt.Rollback();
 							}
 							catch { }
-							// A failure is rolled back and shown to the user but not rethrown. The
-							// caller goes on to the next step, and that step's version update then
-							// finds no row at its expected version.
+							// A failure is rolled back, shown to the user and passed on, so
+							// UpgradeDatabase runs no later step.
 							MproAppEx.ShowError(e);
+							throw;
 						}
 					}
 				}
@@ -739,6 +739,7 @@ namespace TelvoNia
 							}
 							catch { }
 							MproAppEx.ShowError(e);
+							throw;
 						}
 					}
 				}
@@ -889,6 +890,7 @@ namespace TelvoNia
 							}
 							catch { }
 							MproAppEx.ShowError(e);
+							throw;
 						}
 					}
 				}
@@ -956,6 +958,7 @@ namespace TelvoNia
 							}
 							catch { }
 							MproAppEx.ShowError(e);
+							throw;
 						}
 					}
 				}

@@ -106,9 +106,9 @@ namespace TelvoNia
 						}
 						catch {}
 
-						// Errors are shown and swallowed, so the caller cannot tell a failed step
-						// from one that succeeded.
+						// Errors are shown and passed on, so the later steps do not run.
 						MproAppEx.ShowError(ex);
+						throw;
 					}
 				}
 			}
@@ -173,6 +173,7 @@ namespace TelvoNia
 						catch {}
 
 						MproAppEx.ShowError(ex);
+						throw;
 					}
 				}
 			}
@@ -351,6 +352,7 @@ namespace TelvoNia
 						catch {}
 
 						MproAppEx.ShowError(ex);
+						throw;
 					}
 				}
 			}
@@ -394,6 +396,7 @@ namespace TelvoNia
 					catch {}
 
 					MproAppEx.ShowError(ex);
+					throw;
 				}
 			}
 		}
@@ -451,6 +454,7 @@ namespace TelvoNia
 					catch {}
 
 					MproAppEx.ShowError(ex);
+					throw;
 				}
 			}
 		}
@@ -519,11 +523,11 @@ namespace TelvoNia
 					catch {}
 
 					MproAppEx.ShowError(ex);
+					MproAppEx.EndWait();
+					throw;
 				}
 			}
 
-			// EndWait is reached after both commit and rollback, since errors are shown rather
-			// than rethrown.
 			MproAppEx.EndWait();
 		}
 

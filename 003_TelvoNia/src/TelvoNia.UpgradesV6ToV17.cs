@@ -151,6 +151,7 @@ namespace TelvoNia
                             }
 
                             MproAppEx.ShowError(ex);
+                            throw;
                         }
                     }
                 }
@@ -278,6 +279,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -346,6 +348,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -427,6 +430,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -486,6 +490,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -654,6 +659,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -723,6 +729,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -771,6 +778,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -864,6 +872,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -922,6 +931,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -986,6 +996,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }
@@ -1149,6 +1160,7 @@ namespace TelvoNia
                         }
 
                         MproAppEx.ShowError(ex);
+                        throw;
                     }
                 }
             }

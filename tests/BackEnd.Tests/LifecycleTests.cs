@@ -166,6 +166,13 @@ namespace BackEnd.Tests
 				s.Db.OpenDatabase(ix);
 				Assert.Equal(new[] { true }, versionErrors);
 				Assert.Equal(99, (int)Query(s, "select version from TelvoNia").Rows[0][0]);
+
+				// A step that fails (step 19 finds MproAlertUsers there) stops the upgrade: step 20 adds no columns.
+				s.Db.ExecuteQuery("update TelvoNia set version=19; alter table MproCalcFields drop column field2override;"
+					+ " alter table MproCalcFields drop column calcvalue", true);
+				Assert.False(s.Db.OpenDatabase(ix));
+				Assert.Equal(19, (int)Query(s, "select version from TelvoNia").Rows[0][0]);
+				Assert.DoesNotContain("field2override", Columns(s, "MproCalcFields"));
 			}
 		}
 
