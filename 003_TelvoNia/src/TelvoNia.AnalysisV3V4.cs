@@ -496,11 +496,12 @@ namespace TelvoNia
 					try { sqlt.Rollback(); }
 					catch { }
 					MproAppEx.ShowError(e);
+					return;
 				}
 			}
 
-			// The config is saved outside the transaction, and it is saved even if the schema
-			// change above was rolled back.
+			// The config is saved outside the transaction, and only after the schema change
+			// above committed.
 			if (columnsOnly == false)
 			{
 				PutConfig("goalfields", "*", "*", doc.OuterXml);
