@@ -1283,7 +1283,7 @@ namespace TelvoNia
 								break;
 
 							// Decrements progs and sets the parent's results to usernum4 from the
-							// first undeleted progress row the query returns, or 0 if none remain.
+							// latest undeleted progress row, or 0 if none remain.
 							// The deleted row is excluded because it was already flagged in this
 							// transaction.
 							case MproDataType.Progress:
@@ -1296,7 +1296,7 @@ namespace TelvoNia
 								{
 									parentEvGoal=progparent;
 									//fetch a result for parent
-									sql="select top 1 usernum4 from MproProgress where goal=@gui and deleted=0";
+									sql="select top 1 usernum4 from MproProgress where goal=@gui and deleted=0 order by date desc";
 									cmd.CommandText=sql;
 									cmd.Parameters.Clear();
 									cmd.Parameters.AddWithValue("@gui",progparent);

@@ -104,6 +104,16 @@ namespace BackEnd.Tests
 				stored = LoadGoal(s, goal.Id);
 				Assert.Equal(s.Db.GoalDoneGuid, stored.Status);
 				Assert.Equal(100m, stored.PercentComplete);
+
+				// Deleting the newest takes the results of the latest one left, not of the first one stored.
+				MproProgress middle = new MproProgress(s.App);
+				middle.Create();
+				middle.Goal = goal.Id;
+				middle.Date = DateTime.Now.AddDays(-1);
+				middle.Results = 9m;
+				middle.Update();
+				s.Db.DeleteRecord(MproDataType.Progress, newest.Id);
+				Assert.Equal(9m, LoadGoal(s, goal.Id).Results);
 				Assert.Empty(s.Errors);
 			}
 		}
