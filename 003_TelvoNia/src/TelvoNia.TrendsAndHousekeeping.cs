@@ -167,6 +167,7 @@ namespace TelvoNia
 		{
 			ArrayList res = null;
 			BinaryFormatter b = new BinaryFormatter();
+			b.Binder = new Mpro7NetBinder();
 			using (MemoryStream m = new MemoryStream(d))
 			{
 				m.Position = 0;

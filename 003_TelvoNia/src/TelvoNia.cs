@@ -679,6 +679,7 @@ namespace TelvoNia
 
             // convert to dataset
             BinaryFormatter f = new BinaryFormatter();
+            f.Binder = new Mpro7NetBinder();
             DataSet ds = null;
             using (MemoryStream stm = new MemoryStream(data))
             {
@@ -687,6 +688,23 @@ namespace TelvoNia
                 ds = (DataSet)f.Deserialize(stm);
             }
             return ds;
+        }
+
+        // The remote service answers with data sets and lists of guids; the binary formatter
+        // builds no other type from its bytes.
+        sealed class Mpro7NetBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            static readonly Type[] allowed = { typeof(DataSet), typeof(Version), typeof(ArrayList), typeof(Guid) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type t in allowed)
+                {
+                    if (t.FullName == typeName)
+                        return t;
+                }
+                throw new System.Runtime.Serialization.SerializationException("The remote service sent a " + typeName + ".");
+            }
         }
 
         public void SetActiveUser(Guid user)
